@@ -1,5 +1,4 @@
 using Common;
-using TMPro.Examples;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

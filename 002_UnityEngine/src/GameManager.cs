@@ -10,7 +10,7 @@ public class GameManager : MonoBehaviour
 {
     public static GameManager Instance;
 
-    public Text GameTips;
+    public GameObject GameTips;
     public Animator CardAnim;
     public Animator Judgement_Anim;
     public Animator SkillBar;

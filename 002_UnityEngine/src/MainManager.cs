@@ -37,7 +37,7 @@ public class MainManager : MonoBehaviour
     public GameObject PostPanel;
     public GameObject WarehousePanel;
 
-    public MainMask _Mask;
+    public CanvasMask _Mask;
 
     [HideInInspector]
     public bool isSkill;

@@ -1,4 +1,3 @@
-using GooglePlayGames.BasicApi.Multiplayer;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

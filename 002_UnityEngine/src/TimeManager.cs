@@ -436,7 +436,7 @@ public class TimeManager : MonoBehaviour {
                 if (Jcard == (int)CardType.Witch)
                 {
                     GamePlayerScore.Instance.PlayerKind = GamePlayerKind.Witch;
-                    GameManager.Instance.photonView.RPC("SendAllJudgmentWin", PhotonTargets.All);
+                    GameManager.Instance.photonView.RPC("SendAllJudgmentWin", PhotonTargets.All, PhotonNetwork.player.ID);
                 }
                 else
                 {

@@ -18,6 +18,12 @@ namespace Common.Tool
             return new Vector3(v2.x, v2.y, z);
         }
 
+        /// <summary> 轉成Json的Byte[] </summary>
+        public static byte[] ToJsonByte(this object obj)
+        {
+            return Tool.ToJsonByte(obj);
+        }
+
         /// <summary>
         /// Argument checks sit outside the iterator, so bad input throws at the call rather than at
         /// the first enumeration.
