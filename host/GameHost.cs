@@ -1,0 +1,161 @@
+// The start: runs the game server stand-in (unless GAME_API_URL names one), registers the scenes,
+// loads the first scene, and plays the player's input: click, type, drag, point, key, wait, and
+// shows the visible texts and the scene.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class GameHost
+{
+    public static GameServer Server { get; private set; }
+    public static string ApiUrl { get; private set; }
+
+    /// <summary>Starts the game fresh: stand-ins reset, the game server stand-in if GAME_API_URL is unset (it then points there), scenes, first scene.</summary>
+    public static void Start()
+    {
+        Engine.Reset();
+        Prefabs.Reset();
+        ApiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
+        if (string.IsNullOrEmpty(ApiUrl))
+        {
+            Server = GameServer.Start();
+            ApiUrl = Server.Url;
+            Environment.SetEnvironmentVariable("GAME_API_URL", ApiUrl);
+        }
+        Scenes.Register(ApiUrl);
+        Engine.LoadScene("ServerUI");
+    }
+
+    public static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    /// <summary>An object by its path from the root ("a/b/c") or by the end of its path ("b/c"); active ones first.</summary>
+    public static GameObject Find(string path)
+    {
+        var all = Engine.Objects.ToList();
+        return all.Where(o => o.activeInHierarchy).FirstOrDefault(o => Matches(o, path))
+               ?? all.FirstOrDefault(o => Matches(o, path));
+    }
+
+    static bool Matches(GameObject go, string path)
+    {
+        var full = Engine.PathOf(go);
+        return full == path || full.EndsWith("/" + path);
+    }
+
+    static GameObject Need(string path) => Find(path) ?? throw new ArgumentException("no object '" + path + "'");
+
+    public static void Click(string path)
+    {
+        Pointer.MoveTo(Need(path));
+        Engine.Step();
+        Pointer.Press();
+        Engine.Step();
+        Pointer.Release();
+        Engine.Step();
+    }
+
+    public static void Type(string path, string text)
+    {
+        var field = Need(path).GetComponent<InputField>() ?? throw new ArgumentException("'" + path + "' is no input field");
+        field.text = text;
+        Engine.Step();
+    }
+
+    /// <summary>Presses on one object, drags onto another (with a collider object under the pointer too, if given) and lets go.</summary>
+    public static void Drag(string from, string to, string world = null)
+    {
+        var source = Need(from);
+        var target = Need(to);
+        var hit = world == null ? null : Need(world);
+        Pointer.MoveTo(source);
+        Engine.Step();
+        Pointer.Press();
+        Engine.Step();
+        Pointer.MoveTo(source);
+        Engine.Step();
+        Pointer.MoveTo(target, hit);
+        if (hit == null && target.GetComponent<Collider>() != null) Pointer.MoveTo(null, target);
+        Engine.Step(2);
+        Pointer.Release();
+        Engine.Step();
+    }
+
+    /// <summary>Points at one or two objects (a UI object and an object with a collider).</summary>
+    public static void Point(string path, string world = null)
+    {
+        if (world == null) Pointer.MoveTo(Need(path));
+        else Pointer.MoveTo(Need(path), Need(world));
+        Engine.Step();
+    }
+
+    public static void Key(string key)
+    {
+        Pointer.Key(Enum.Parse<KeyCode>(key, true));
+        Engine.Step();
+    }
+
+    /// <summary>Every visible text with its object's path.</summary>
+    public static List<(string path, string text)> Texts()
+    {
+        var list = new List<(string, string)>();
+        foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy))
+        {
+            var text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text ?? go.GetComponent<TextMesh>()?.text;
+            var field = go.GetComponent<InputField>();
+            if (field != null) text = "[" + field.text + "]";
+            if (!string.IsNullOrEmpty(text)) list.Add((Engine.PathOf(go), text));
+        }
+        return list;
+    }
+
+    /// <summary>The text shown by an object, or null.</summary>
+    public static string TextOf(string path)
+    {
+        var go = Find(path);
+        return go?.GetComponent<Text>()?.text ?? go?.GetComponent<TMPro.TMP_Text>()?.text ?? go?.GetComponent<TextMesh>()?.text ?? go?.GetComponent<InputField>()?.text;
+    }
+
+    /// <summary>Runs one typed command; returns what it shows.</summary>
+    public static string Run(string line)
+    {
+        var words = Split(line);
+        if (words.Count == 0) return "";
+        switch (words[0])
+        {
+            case "click": Click(words[1]); return "";
+            case "type": Type(words[1], words.Count > 2 ? words[2] : ""); return "";
+            case "drag": Drag(words[1], words[2], words.Count > 3 ? words[3] : null); return "";
+            case "point": Point(words[1], words.Count > 2 ? words[2] : null); return "";
+            case "key": Key(words[1]); return "";
+            case "wait": Engine.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return "";
+            case "texts": return string.Join("\n", Texts().Select(t => t.path + ": " + t.text.Replace("\n", "\\n")));
+            case "scene": return "scene " + Scene + "\n" + string.Join("\n", Engine.Objects.Where(o => o.activeInHierarchy).Select(Engine.PathOf));
+            case "page": Find("Book").GetComponent<Book>().currentPage = int.Parse(words[1]); return "";
+            case "help": return Help;
+            default: return "unknown command '" + words[0] + "'; type help";
+        }
+    }
+
+    public const string Help =
+        "click <path> | type <path> <text> | drag <from> <to> [<collider object>] | point <path> [<collider object>]\n" +
+        "key <KeyCode> | wait <seconds> | page <book page> | texts | scene | help\n" +
+        "A path runs from a root object (\"MainCanvas/Room\") or is the end of one (\"Room\"); quote words with spaces.";
+
+    static List<string> Split(string line)
+    {
+        var words = new List<string>();
+        var current = new System.Text.StringBuilder();
+        bool quoted = false, any = false;
+        foreach (var c in line)
+        {
+            if (c == '"') { quoted = !quoted; any = true; }
+            else if (char.IsWhiteSpace(c) && !quoted) { if (any) words.Add(current.ToString()); current.Clear(); any = false; }
+            else { current.Append(c); any = true; }
+        }
+        if (any) words.Add(current.ToString());
+        return words;
+    }
+}

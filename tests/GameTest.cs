@@ -1,0 +1,73 @@
+using System.Net.Http;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A fresh start of the game through the host (its scenes and stand-ins), with its own data folder
+/// and game server, the game's log captured, and a seeded Random.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly StringWriter Log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(DataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        Environment.SetEnvironmentVariable("PLAY_GAMES_ACCOUNT_ID", null);
+        Environment.SetEnvironmentVariable("GAME_API_URL", null);
+        Console.SetOut(Log);
+        StartGame();
+    }
+
+    /// <summary>Starts the game again from its first scene (the data folder and the game server stay).</summary>
+    protected void StartGame()
+    {
+        GameHost.Start();
+        UnityEngine.Random.InitState(7);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        GameHost.Server?.Stop();
+        Environment.SetEnvironmentVariable("GAME_API_URL", null);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+
+    protected static void WaitFor(Func<bool> condition, float seconds = 30, string what = null) =>
+        Assert.True(Engine.WaitUntil(condition, seconds), "timed out waiting for " + (what ?? "the game"));
+
+    protected static void WaitForScene(string scene, float seconds = 30) => WaitFor(() => GameHost.Scene == scene, seconds, "scene " + scene);
+
+    protected static string Text(string path) => GameHost.TextOf(path);
+
+    protected static bool Active(string path) => GameHost.Find(path)?.activeInHierarchy == true;
+
+    /// <summary>Posts to the game server as another client would.</summary>
+    protected static string Post(string route, string json, string token = null)
+    {
+        using var client = new HttpClient();
+        var msg = new HttpRequestMessage(HttpMethod.Post, GameHost.ApiUrl + route) { Content = new StringContent(json, Encoding.UTF8, "application/json") };
+        if (token != null) msg.Headers.TryAddWithoutValidation("Authorization", token);
+        return client.Send(msg).Content.ReadAsStringAsync().Result;
+    }
+
+    /// <summary>Boots to the login screen.</summary>
+    protected static void Boot() => WaitForScene("LoadingUI");
+
+    /// <summary>Boots and signs up as a new guest, arriving in the lobby.</summary>
+    protected static void SignUpGuest(string name)
+    {
+        Boot();
+        GameHost.Click("Guest");
+        WaitFor(() => Active("inputName"), what: "the name field");
+        GameHost.Type("inputName/InputField", name);
+        GameHost.Click("inputName/Yes");
+        WaitForScene("MainUI");
+    }
+}
