@@ -17,7 +17,6 @@ public static class GameHost
     public static void Start()
     {
         Engine.Reset();
-        Prefabs.Reset();
         ApiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
         if (string.IsNullOrEmpty(ApiUrl))
         {

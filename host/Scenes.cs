@@ -8,6 +8,7 @@ static partial class Scenes
 {
     public static void Register(string apiUrl)
     {
+        Prefabs.Register();
         Engine.RegisterScene("ServerUI", () => ServerUI(apiUrl));
         Engine.RegisterScene("LoadingUI", LoadingUI);
         Engine.RegisterScene("MainUI", MainUI);
