@@ -142,13 +142,14 @@ static partial class Scenes
         return panel;
     }
 
+    /// <summary>The loadout slots come before the manager, so they wake first when the panel opens.</summary>
     static GameObject SkillPanel(Transform parent)
     {
         var panel = Ui("SkillPanel", parent, false);
+        var slots = Ui("Slots", panel.transform);
         var skills = Ui("Skill", panel.transform).AddComponent<SkillManager>();
         skills.ItemIcon = Sprites("Gem", 11);
         skills.Skillchild = new Skill_GemChild[5];
-        var slots = Ui("Slots", skills.transform);
         for (int i = 0; i < 5; i++)
         {
             var child = Ui("Slot" + i, slots.transform).AddComponent<Skill_GemChild>();

@@ -30,13 +30,16 @@ public abstract class GameTest : IDisposable
         UnityEngine.Random.InitState(7);
     }
 
+    /// <summary>Also fails a test in which the game's code threw.</summary>
     public void Dispose()
     {
+        var errors = Engine.Errors.ToList();
         Console.SetOut(console);
         GameHost.Server?.Stop();
         Environment.SetEnvironmentVariable("GAME_API_URL", null);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
         try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        Assert.Empty(errors);
     }
 
     protected static void WaitFor(Func<bool> condition, float seconds = 30, string what = null) =>

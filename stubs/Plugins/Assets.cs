@@ -106,9 +106,9 @@ public class ListPositionCtrl : MonoBehaviour
 
 /// <summary>
 /// One box of the circular list; its gem count is the content that the list's bank (the game's
-/// ListBank, linked in the scene) gives for its id.
+/// ListBank, linked in the scene) gives for its id. Dragging a box slides the list.
 /// </summary>
-public class ListBox : MonoBehaviour
+public class ListBox : MonoBehaviour, UnityEngine.EventSystems.IDragHandler
 {
     public int listBoxID;
     public int _gemcount;
@@ -119,4 +119,6 @@ public class ListBox : MonoBehaviour
         var content = listBank.GetType().GetMethod("getListContent").Invoke(listBank, new object[] { listBoxID });
         _gemcount = int.Parse((string)content);
     }
+
+    public void OnDrag(UnityEngine.EventSystems.PointerEventData eventData) => ListPositionCtrl.Instance.inSliding = true;
 }
