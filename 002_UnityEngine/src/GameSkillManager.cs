@@ -27,6 +27,7 @@ public class GameSkillManager : MonoBehaviour
     // --- 目前組合技能編號
     [HideInInspector]
     public int GameSkillIndex = -1;
+    private List<int> SkillIndexList = new List<int>(); // 已列出的組合編號
     [HideInInspector]
     public Game_SkillGemChild[] UseGemList = new Game_SkillGemChild[3];
 
@@ -52,6 +53,7 @@ public class GameSkillManager : MonoBehaviour
                     GameObject skillPrefeb = Instantiate(_skillprefab, SkillContent);
                     GameSkillChild skillInfo = skillPrefeb.GetComponent<GameSkillChild>();
                     skillInfo.setInfo(ObscuredPrefs.GetByteArray("GemList" + i));
+                    SkillIndexList.Add(i);
                     break;
                 }
              }
@@ -75,6 +77,7 @@ public class GameSkillManager : MonoBehaviour
     private void onClick_NextBtn()
     {
         AudioManager.Manager.PlaySoundEffect("AUDIO_BTN_CLICK");
+        if (SkillIndexList.Count > 0) GameSkillIndex = SkillIndexList[(SkillIndexList.IndexOf(GameSkillIndex) + 1) % SkillIndexList.Count];
         StartCoroutine(NextbtnClick());
         // Gem counts are cleared at once and refilled by GemRequest after the one-second delay in
         // the coroutine.
@@ -87,6 +90,7 @@ public class GameSkillManager : MonoBehaviour
     private void onClick_PrevBtn()
     {
         AudioManager.Manager.PlaySoundEffect("AUDIO_BTN_CLICK");
+        if (SkillIndexList.Count > 0) GameSkillIndex = SkillIndexList[(Mathf.Max(SkillIndexList.IndexOf(GameSkillIndex), 0) + SkillIndexList.Count - 1) % SkillIndexList.Count];
         StartCoroutine(PrevbtnClick());
         for (int i = 0; i < GemText.Length; i++)
         {
@@ -95,8 +99,8 @@ public class GameSkillManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits one second so the index change made elsewhere by the switch has settled before gems
-    /// are requested with the stored token.
+    /// Waits one second for the switch to the chosen combination before gems are requested with
+    /// the stored token.
     /// </summary>
     private IEnumerator NextbtnClick()
     {

@@ -175,6 +175,7 @@ namespace UnityEngine
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
+        public static int Max(int a, int b) => a > b ? a : b;
         public static float DeltaAngle(float current, float target)
         {
             float d = (target - current) % 360f;
