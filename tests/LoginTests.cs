@@ -10,11 +10,11 @@ public class LoginTests : GameTest
     {
         WaitFor(() => Active("ServerCanvas"), what: "the server canvas");
         Assert.False(Active("Splashscreen"));
-        WaitFor(() => Text("ServerTxt") == "下載中... (31/31)", what: "the downloads");
+        WaitFor(() => Text("ServerTxt") == "下載中... (32/32)", what: "the downloads");
         Assert.Equal(1f, GameHost.Find("LoadingBar").GetComponent<UnityEngine.UI.Slider>().value);
         Boot();
-        Assert.Equal(31, Directory.GetFiles(Path.Combine(DataDir, "download")).Length);
-        Assert.Equal(18, AudioManager.Manager.Audio_List.Count);
+        Assert.Equal(32, Directory.GetFiles(Path.Combine(DataDir, "download")).Length);
+        Assert.Equal(19, AudioManager.Manager.Audio_List.Count);
         Assert.Equal(3, AudioManager.Manager.Music_List.Count);
         Assert.Equal("MUSIC_LOGIN", AudioManager.Manager._backgroundMusic.clip.name);
     }

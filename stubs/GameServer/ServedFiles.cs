@@ -42,7 +42,7 @@ namespace GameServerStandIn
                 "AUDIO_BTN_CLICK", "AUDIO_PAGE", "AUDIO_UNLOCK", "AUDIO_PLACE_CARD", "AUDIO_PLAY_CARD",
                 "AUDIO_BE_ACCUSED", "AUDIO_JUDGE", "AUDIO_LURE", "AUDIO_PANIC", "AUDIO_RUMOR",
                 "AUDIO_SLAVE", "AUDIO_TRADE", "AUDIO_USE_GEMS", "AUDIO_POINTS_EFFECT_2",
-                "AUDIO_POINTS_EFFECT_6", "AUDIO_POINTS_EFFECT_12", "AUDIO_WITCH_WIN", "AUDIO_WITCH_LOSE",
+                "AUDIO_POINTS_EFFECT_6", "AUDIO_POINTS_EFFECT_12", "AUDIO_WITCH_WIN", "AUDIO_WITCH_LOSE", "AUDIO_SHOW_Card",
             };
             byte[] shortSilence = SilentWav(4410);
             foreach (string name in audio)
