@@ -30,9 +30,15 @@ public static class GameHost
 
     public static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-    /// <summary>An object by its path from the root ("a/b/c") or by the end of its path ("b/c"); active ones first.</summary>
+    /// <summary>
+    /// An object by its path from the root ("a/b/c") or by the end of its path ("b/c"); active ones first.
+    /// "path#n" is the n-th active object with that path, in creation order (e.g. the cards in a hand).
+    /// </summary>
     public static GameObject Find(string path)
     {
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n))
+            return Engine.Objects.Where(o => o.activeInHierarchy && Matches(o, path.Substring(0, hash))).Skip(n - 1).FirstOrDefault();
         var all = Engine.Objects.ToList();
         return all.Where(o => o.activeInHierarchy).FirstOrDefault(o => Matches(o, path))
                ?? all.FirstOrDefault(o => Matches(o, path));
@@ -141,7 +147,8 @@ public static class GameHost
     public const string Help =
         "click <path> | type <path> <text> | drag <from> <to> [<collider object>] | point <path> [<collider object>]\n" +
         "key <KeyCode> | wait <seconds> | page <book page> | texts | scene | help\n" +
-        "A path runs from a root object (\"MainCanvas/Room\") or is the end of one (\"Room\"); quote words with spaces.";
+        "A path runs from a root object (\"MainCanvas/Room\") or is the end of one (\"Room\"); quote words with spaces;\n" +
+        "path#n is the n-th of several active objects with that path (\"MyCard/Card(Clone)#2\").";
 
     static List<string> Split(string line)
     {

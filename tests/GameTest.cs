@@ -73,4 +73,32 @@ public abstract class GameTest : IDisposable
         GameHost.Click("inputName/Yes");
         WaitForScene("MainUI");
     }
+
+    /// <summary>From the lobby: a new room of the lobby's type (three seats) that the AI seats fill after 15 s, with Random seeded for the deal.</summary>
+    protected static void MatchIntoNewTable(int seed)
+    {
+        UnityEngine.Random.InitState(seed);
+        GameHost.Click("Room");
+        WaitForScene("GameUI", 20);
+    }
+
+    /// <summary>Takes no gem loadout (Yes) and waits for the four cards of the deal.</summary>
+    protected static void TakeLoadoutAndDeal()
+    {
+        GameHost.Click("GameSkill/Yes");
+        WaitFor(() => MyCard.Instance.MyCards.Count == 4, 20, "the deal");
+    }
+
+    /// <summary>Waits until the player may drag a card: his turn has come and his cards are sorted.</summary>
+    protected static void WaitForMyTurn(float seconds = 60) =>
+        WaitFor(() => MyCard.Instance.MyCards.Exists(c => c.GetComponent<Card>().drop_card), seconds, "the player's turn");
+
+    /// <summary>The host path of the first card of a type in the hand ("MyCard/Card(Clone)#n").</summary>
+    protected static string CardPath(CardType type)
+    {
+        var cards = Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<Card>() != null && o.transform.parent.name == "MyCard").ToList();
+        return "MyCard/Card(Clone)#" + (cards.FindIndex(c => c.GetComponent<Card>().cardType == type) + 1);
+    }
+
+    protected static Server_Player Seat(int id) => GameManager.Instance.PlayerList.Select(p => p.GetComponent<Server_Player>()).First(s => s.PlayerID == id);
 }

@@ -313,14 +313,15 @@ public class ShowCardPanel : MonoBehaviour, IDropHandler, IPointerEnterHandler, 
 
     IEnumerator waitPlayerAnim(Card ShowCard)
     {
-        // Waits two seconds so the play animation finishes before the effect RPC is sent.
+        // Waits two seconds so the play animation finishes before the effect RPC is sent. The
+        // targeted effects are sent only for the player's own play: a timeout play clears
+        // CanShowCards and sends its effect itself.
         yield return new WaitForSeconds(2f);
 
         switch (ShowCard.cardType)
         {
             case CardType.Allegations:
-                //如果時間還有
-                if (TimeManager.manager.Start_CD)
+                if (GameManager.Instance.CanShowCards)
                 {
                     if (RotateBGCam.Instance.SelectPlayer != 0)
                     {
@@ -339,7 +340,7 @@ public class ShowCardPanel : MonoBehaviour, IDropHandler, IPointerEnterHandler, 
                 break;
             //指控
             case CardType.WitchTemptation:
-                if (TimeManager.manager.Start_CD)
+                if (GameManager.Instance.CanShowCards)
                 {
                     if (RotateBGCam.Instance.SelectPlayer != 0)
                     {
@@ -377,14 +378,14 @@ public class ShowCardPanel : MonoBehaviour, IDropHandler, IPointerEnterHandler, 
                 break;
             //竊竊私語
             case CardType.DevilsDeal:
-                if (TimeManager.manager.Start_CD)
+                if (GameManager.Instance.CanShowCards)
                 {
                     GameManager.Instance.photonView.RPC("DevilsDeal", PhotonTargets.All, RotateBGCam.Instance.SelectPlayer, PhotonNetwork.player.ID);
                 }
                 break;
             //魔鬼的交易
             case CardType.Judgment:
-                if (TimeManager.manager.Start_CD)
+                if (GameManager.Instance.CanShowCards)
                 {
                     GameManager.Instance.photonView.RPC("Judgment", PhotonTargets.All, PhotonNetwork.player.ID);
                 }

@@ -1,0 +1,125 @@
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 12 and 13: seats, loadout and deal, the opening, and turns at a three-seat table.</summary>
+public class TurnTests : GameTest
+{
+    static CardType[] Hand() => MyCard.Instance.MyCards.ConvertAll(c => c.GetComponent<Card>().cardType).ToArray();
+
+    static bool Playable(CardType type)
+    {
+        var card = MyCard.Instance.MyCards.Find(c => c.GetComponent<Card>().cardType == type).GetComponent<Card>();
+        return card.drop_card && card.card_s.color != Color.gray;
+    }
+
+    [Fact]
+    public void SeatsFillWithNamedAiPlayersAndTheLoadoutStartsTheDealThatTheBeginOpens()
+    {
+        SignUpGuest("小明");
+        MatchIntoNewTable(34);
+        WaitFor(() => GameManager.Instance.PlayerList.Count == 3 && Seat(3).isAIPlayer, 5, "the seats");
+        var names = JsonMapper.ToObject(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "Nickname.json")))[0];
+        int first = -1;
+        for (int i = 0; i < names.Count; i++) if ((string)names[i]["name"] == Seat(2).PlayerNickname) first = i;
+        Assert.Equal(("小明", false, true, true), (Seat(1).PlayerNickname, Seat(1).isAIPlayer, Seat(2).isAIPlayer, Seat(3).isAIPlayer));
+        Assert.Equal((string)names[(first + 1) % names.Count]["name"], Seat(3).PlayerNickname);
+
+        Engine.Wait(5);
+        Assert.Equal(GameHost.Find("Seats/Seat0").transform.position, Seat(1).transform.position);
+        Assert.Equal(GameHost.Find("Seats/Seat4").transform.position, Seat(2).transform.position);
+        Assert.Empty(MyCard.Instance.MyCards);
+        Assert.Empty(Seat(2).AiCards);
+        TakeLoadoutAndDeal();
+        Assert.False(Active("SkillPanel"));
+        var dealt = new List<int>(Array.ConvertAll(Hand(), t => (int)t));
+        foreach (var id in new[] { 2, 3 })
+        {
+            Assert.Equal(4, Seat(id).AiCards.Count);
+            dealt.AddRange(Seat(id).AiCards.ConvertAll(c => (int)c));
+        }
+        dealt.Sort();
+        Assert.Equal(new[] { 0, 1, 3, 4 }, dealt.Take(4));
+        Assert.All(dealt.Skip(4), t => Assert.InRange(t, 5, 10));
+
+        // The player holds TheBegin, so he opens, and only TheBegin can be played.
+        Assert.Equal(1, GameManager.Instance.NowPlayer);
+        WaitForMyTurn();
+        Assert.Equal(new[] { CardType.Whisper, CardType.Witch, CardType.Allegations, CardType.TheBegin }, Hand());
+        Assert.Equal(new[] { false, false, false, true }, Array.ConvertAll(Hand(), Playable));
+        GameHost.Drag(CardPath(CardType.Whisper), "ShowCardPanel");
+        Assert.Equal(4, Hand().Length);
+        GameHost.Drag(CardPath(CardType.TheBegin), "ShowCardPanel");
+        Assert.Equal(new[] { CardType.Whisper, CardType.Witch, CardType.Allegations }, Hand());
+        Assert.Equal("小明 打出一切的開端", Text("Info0"));
+        WaitFor(() => GameManager.Instance.NowPlayer == 2, 3, "the next seat");
+        Assert.Equal(GameStatus.Gaming, GameManager.Instance.status);
+        Assert.True(Active("AiPlayer2/Time"));
+    }
+
+    [Fact]
+    public void PlayerTargetsASeatTheTimersAnswerAndPlayForHimAndAiSeatsPlay()
+    {
+        SignUpGuest("小明");
+        MatchIntoNewTable(7);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        string ai2 = Seat(2).PlayerNickname, ai3 = Seat(3).PlayerNickname;
+        Assert.Equal(ai3 + " 打出一切的開端", Text("Info0"));
+        Assert.Equal(new[] { CardType.WitchTemptation, CardType.DevilsDeal, CardType.Panic, CardType.Whisper }, Hand());
+        Assert.All(Hand(), t => Assert.True(Playable(t)));
+        Assert.True(Active("TimeManager/Time/Text"));
+
+        // Tips: a tap shows the card's tip, a second tap on it hides it.
+        GameHost.Click(CardPath(CardType.WitchTemptation));
+        Assert.StartsWith("指定任一名玩家", Text("TipsBar/Text"));
+        GameHost.Click(CardPath(CardType.WitchTemptation));
+        Engine.Wait(0.5f);
+        Assert.False(Active("TipsBar"));
+
+        // Temptation on seat 2: its hand is turned up for the player, who lets the effect timer pick.
+        GameHost.Drag(CardPath(CardType.WitchTemptation), "ShowCardPanel", "AiPlayer2/Body");
+        Assert.Equal("小明 對 " + ai2 + " 打出魔女的誘惑", Text("Info1"));
+        WaitFor(() => Active("Cardeffect_WitchT/Card_prefab3"), 5, "the tempted hand");
+        Assert.True(TimeManager.manager.Effect_bool);
+        WaitFor(() => Seat(2).AiCoverCards.Count == 1, 25, "the effect timer's pick");
+        WaitFor(() => GameManager.Instance.NowPlayer == 2, 2, "seat 2's turn");
+
+        // Seat 2 plays its covered card first; its play shows to the player.
+        var covered = (CardType)(int)Seat(2).AiCoverCards[0];
+        WaitFor(() => Active("ShowCardInfo"), 10, "seat 2's play");
+        Assert.StartsWith(ai2 + " ", Text("Showinfo"));
+        Assert.Empty(Seat(2).AiCoverCards);
+        Assert.Equal(CardType.DevilsDeal, covered);
+        Assert.StartsWith(ai2 + " 對 ", Text("Info2"));
+        Assert.EndsWith(" 打出魔鬼的交易", Text("Info2"));
+
+        // The player lets his next turn run out: a random card is played for him and the log moves up.
+        WaitForMyTurn();
+        var before = Hand().Length;
+        WaitFor(() => Hand().Length < before, 21, "the timeout play");
+        Assert.Contains("時間到!", Log.ToString());
+        Assert.StartsWith("小明 ", Text("Info2"));
+        Assert.NotEqual(ai3 + " 打出一切的開端", Text("Info0"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void WitchAndAccusationStayInHandWhileTheirRulesForbidThem()
+    {
+        SignUpGuest("小明");
+        MatchIntoNewTable(2);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        Assert.Equal(GameStatus.Gaming, GameManager.Instance.status);
+        Assert.Equal(new[] { CardType.Panic, CardType.Witch, CardType.Allegations, CardType.Panic }, Hand());
+        // Four cards: the witch is not the last one, and an accusation needs fewer than three.
+        Assert.Equal(new[] { true, false, false, true }, Array.ConvertAll(Hand(), Playable));
+        GameHost.Drag(CardPath(CardType.Witch), "ShowCardPanel");
+        GameHost.Drag(CardPath(CardType.Allegations), "ShowCardPanel", "AiPlayer2/Body");
+        Engine.Wait(2.5f);
+        Assert.Equal(4, Hand().Length);
+        Assert.Equal(1, GameManager.Instance.NowPlayer);
+        Assert.Equal("", Text("Info1"));
+    }
+}
