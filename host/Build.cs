@@ -68,7 +68,7 @@ static class Build
     /// <summary>Blank placeholder art.</summary>
     public static Sprite Sprite(string name)
     {
-        var s = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        var s = UnityEngine.Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
         s.name = name;
         return s;
     }
@@ -77,6 +77,14 @@ static class Build
     {
         var list = new Sprite[count];
         for (int i = 0; i < count; i++) list[i] = Sprite(prefix + i);
+        return list;
+    }
+
+    /// <summary>One placeholder for each card dealt (types 0-10), named after its type, in the order of the values.</summary>
+    public static Sprite[] CardSprites(string suffix = "")
+    {
+        var list = new Sprite[11];
+        for (int i = 0; i < list.Length; i++) list[i] = Sprite(((CardType)i).ToString() + suffix);
         return list;
     }
 

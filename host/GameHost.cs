@@ -116,6 +116,14 @@ public static class GameHost
         return list;
     }
 
+    /// <summary>The picture an object shows (placeholder art is named after what it shows), as " [name]".</summary>
+    static string Picture(GameObject go)
+    {
+        var renderer = go.GetComponent<SpriteRenderer>();
+        var name = go.GetComponent<Image>()?.sprite?.name ?? renderer?.sprite?.name ?? renderer?.material.GetTexture("_BackMainTex")?.name;
+        return string.IsNullOrEmpty(name) ? "" : " [" + name + "]";
+    }
+
     /// <summary>The text shown by an object, or null.</summary>
     public static string TextOf(string path)
     {
@@ -137,7 +145,7 @@ public static class GameHost
             case "key": Key(words[1]); return "";
             case "wait": Engine.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return "";
             case "texts": return string.Join("\n", Texts().Select(t => t.path + ": " + t.text.Replace("\n", "\\n")));
-            case "scene": return "scene " + Scene + "\n" + string.Join("\n", Engine.Objects.Where(o => o.activeInHierarchy).Select(Engine.PathOf));
+            case "scene": return "scene " + Scene + "\n" + string.Join("\n", Engine.Objects.Where(o => o.activeInHierarchy).Select(o => Engine.PathOf(o) + Picture(o)));
             case "page": Find("Book").GetComponent<Book>().currentPage = int.Parse(words[1]); return "";
             case "help": return Help;
             default: return "unknown command '" + words[0] + "'; type help";

@@ -69,8 +69,8 @@ static partial class Scenes
         deal.cardPrefab = Prefabs.Card;
         deal.fromCard = Ui("From", deal.transform).transform;
         deal.fromCard.localPosition = new Vector3(0, 300, 0);
-        deal.CardSprite = Sprites("Card", 11);
-        deal.CardSprite_Big = Sprites("CardBig", 11);
+        deal.CardSprite = CardSprites();
+        deal.CardSprite_Big = CardSprites("Big");
         deal.CardBackSprite = Sprites("CardBack", 2);
 
         var hand = Ui("MyCard", canvas.transform).AddComponent<MyCard>();
