@@ -23,7 +23,7 @@ public class VoiceBtn : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         PVS = photonManager.Manager.GetComponent<PhotonVoiceSettings>();
         for (int i = 0; i < GameManager.Instance.PlayerList.Count; i++)
         {
-            if (GameManager.Instance.PlayerList[i].GetComponent<PhotonView>().isMine) //如果是自己的Player
+            if (GameManager.Instance.PlayerList[i].GetComponent<Server_Player>().isMine) //如果是自己的Player
             {
                 PVR = GameManager.Instance.PlayerList[i].GetComponent<PhotonVoiceRecorder>();
             }

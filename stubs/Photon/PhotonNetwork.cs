@@ -110,7 +110,8 @@ public static class PhotonNetwork
     public static Room room { get; private set; }
     public static bool connected { get; private set; }
     public static bool insideLobby { get; private set; }
-    public static bool inRoom => room != null;
+    /// <summary>False from LeaveRoom on; room itself stays until the server has answered (OnLeftRoom).</summary>
+    public static bool inRoom => room != null && !leaving;
     public static bool isMasterClient => player.IsMasterClient;
     public static PhotonPlayer masterClient => room?.Players.FirstOrDefault(p => p.ID == room.MasterId);
     public static bool automaticallySyncScene { get; set; }
@@ -118,11 +119,12 @@ public static class PhotonNetwork
 
     static readonly List<GameObject> instantiated = new List<GameObject>();
     static int lastViewId;
+    static bool leaving;
 
     internal static void Reset()
     {
         player = new PhotonPlayer { IsLocal = true };
-        room = null; connected = false; insideLobby = false; OnEventCall = null;
+        room = null; connected = false; insideLobby = false; leaving = false; OnEventCall = null;
         instantiated.Clear(); lastViewId = 0;
     }
 
@@ -193,10 +195,11 @@ public static class PhotonNetwork
 
     public static bool LeaveRoom()
     {
-        if (room == null) return false;
-        LeaveRoomState();
+        if (!inRoom) return false;
+        leaving = true;
         Engine.NextFrame(() =>
         {
+            LeaveRoomState();
             Engine.Broadcast("OnLeftRoom");
             if (!connected) return;
             insideLobby = true;
@@ -213,6 +216,7 @@ public static class PhotonNetwork
         room.Players.Remove(player);
         if (room.PlayerCount == 0) PhotonServer.Rooms.Remove(room);
         room = null;
+        leaving = false;
         player.ID = -1;
     }
 
