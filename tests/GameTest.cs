@@ -101,4 +101,15 @@ public abstract class GameTest : IDisposable
     }
 
     protected static Server_Player Seat(int id) => GameManager.Instance.PlayerList.Select(p => p.GetComponent<Server_Player>()).First(s => s.PlayerID == id);
+
+    /// <summary>Starts the game again: the signed-up guest logs straight in and sits at a new table of the seats (the lobby's seat button) dealt by the seed.</summary>
+    protected static void AtNewTable(int seed, int seats = 3)
+    {
+        GameHost.Start();
+        Boot();
+        GameHost.Click("Guest");
+        WaitForScene("MainUI");
+        for (int i = 3; i < seats; i++) GameHost.Click("RoomType");
+        MatchIntoNewTable(seed);
+    }
 }

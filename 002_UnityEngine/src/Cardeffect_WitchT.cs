@@ -66,7 +66,6 @@ public class Cardeffect_WitchT : MonoBehaviour {
                 Transform card = transform.Find("Card_prefab" + i);
                 card.gameObject.SetActive(true);
                 card.GetComponent<Animator>().SetTrigger("Fire");
-                Card_aniList.Add(card.gameObject);
                 yield return new WaitForSeconds(0.3f);
             }
         }
@@ -81,11 +80,12 @@ public class Cardeffect_WitchT : MonoBehaviour {
     }
 
     public void CloseAllCard(int CardNum) {
-        for (int a = 0; a < Card_aniList.Count; a++) {
+        for (int a = 0; a <= 3; a++) {
             // Each slot goes back to its starting spot, 1.5 units apart to the left, so the next
             // use begins from the same layout.
-            Card_aniList[a].transform.localPosition = new Vector3(-4.27f - a * 1.5f,-0.5f, -50);
-            Card_aniList[a].SetActive(false);
+            Transform card = transform.Find("Card_prefab" + a);
+            card.localPosition = new Vector3(-4.27f - a * 1.5f,-0.5f, -50);
+            card.gameObject.SetActive(false);
         }
         BG_img.SetActive(false);
         Card_aniList.Clear();

@@ -303,6 +303,13 @@ public class GameManager : MonoBehaviour
                 list.Add(0);
             }
         }
+        for (int i = 0; i < list.Count; i++)
+        {
+            int temp = list[i];
+            int randomIndex = UnityEngine.Random.Range(i, list.Count);
+            list[i] = list[randomIndex];
+            list[randomIndex] = temp;
+        }
         return list;
     }
 
@@ -1499,6 +1506,7 @@ public class GameManager : MonoBehaviour
             else if (PlayerList[i].GetComponent<Server_Player>().PlayerID == JudgmentPlayerID && PlayerList[i].GetComponent<Server_Player>().isMine)
             {
                 PlayerList[i].GetComponent<Server_Player>().StartShowCardTwoTime();
+                ShowCardPanel.SetActive(true);
                 MyCard.Instance.JudgmentAllCards();
                 TimeManager.manager.Effect_bool = true;
             }

@@ -469,6 +469,7 @@ public class MyCard : MonoBehaviour
 					GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, (int)(MyCards[i].GetComponent<Card>().cardType) });
                     MyCards.Remove(MyCards[i]);
                     ResetCardNumber();
+                    GameManager.Instance.photonView.RPC("SelectPlayerCards", PhotonTargets.All, PhotonNetwork.player.ID, MyCards.Count, CoverCards.Count);
                     FindWitch = true;
                     return;
                 }
@@ -671,7 +672,7 @@ public class MyCard : MonoBehaviour
         if (MyCards.Count == 0)
         {
             Debug.Log("MyCards == 0!!!");
-            GameManager.Instance.photonView.RPC("DevilsDealChangeCard", PhotonTargets.All, new object[] { GameManager.Instance.DevilsDealPlayerID, 11 });
+            GameManager.Instance.photonView.RPC("DevilsDealChangeCard", PhotonTargets.All, new object[] { GameManager.Instance.DevilsDealPlayerID, (int)CardType.None });
             GameManager.Instance.DevilsDealChangeFinsh = true;
             TimeManager.manager.StopEffectCD();
         }
@@ -709,9 +710,9 @@ public class MyCard : MonoBehaviour
     /* 惡魔的交易添加玩家選擇的牌 */
     public void DevilsDealAddCards()
     {
-        // 11 means the target had no face-up card, matching the value DevilsDealAllCards sends for
-        // an empty hand.
-        if ((int)DevilsDealGetTheCardType != 11)
+        // None means the target had no face-up card, matching the value DevilsDealAllCards and the
+        // AI send for an empty hand.
+        if ((int)DevilsDealGetTheCardType != (int)CardType.None)
         {
             GameObject NewCard = Instantiate(DealController.Instance.cardPrefab, DealController.Instance.transform);
             NewCard.GetComponent<Card>().card_s.sprite = DealController.Instance.CardSprite[(int)DevilsDealGetTheCardType];
@@ -742,6 +743,7 @@ public class MyCard : MonoBehaviour
         if (CoverCards.Count != 0)
         {
             CoverCards[0].GetComponent<Card>().drop_card = true;
+            CoverCards[0].transform.Find("Judgment").gameObject.SetActive(true);
 
             for (int i = 0; i < MyCards.Count; i++)
             {

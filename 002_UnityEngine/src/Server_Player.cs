@@ -607,9 +607,11 @@ public class Server_Player : MonoBehaviour
                     {
                         if ((CardType)AiCards[i] == CardType.MagicServant || (CardType)AiCards[i] == CardType.CountryPeople)
                         {
-                            // The revealed role card is also added to AiCoverCards.
+                            // The revealed role card is turned face down: it moves to AiCoverCards.
                             AiCoverCards.Add(AiCards[i]);
                             GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, PlayerID, (int)AiCards[i]);
+                            AiCards.RemoveAt(i);
+                            GameManager.Instance.photonView.RPC("SelectPlayerCards", PhotonTargets.All, PlayerID, AiCards.Count, AiCoverCards.Count);
                             WitchBool = true;
                             yield break;
                         }
@@ -731,8 +733,7 @@ public class Server_Player : MonoBehaviour
                 AiCards.RemoveAt(index);
                 if (Judgment == (int)CardType.Witch)
                 {
-                    GamePlayerScore.Instance.PlayerKind = GamePlayerKind.Witch;
-                    GameManager.Instance.photonView.RPC("SendAllJudgmentWin", PhotonTargets.All, PhotonNetwork.player.ID);
+                    GameManager.Instance.photonView.RPC("SendAllJudgmentWin", PhotonTargets.All, PlayerID);
                 }
                 else
                 {

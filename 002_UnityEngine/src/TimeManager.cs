@@ -429,6 +429,7 @@ public class TimeManager : MonoBehaviour {
                 // references while the removal goes through the hand list.
                 int id = MyCard.Instance.MyCards.FindIndex(x => (int)x.GetComponent<Card>().cardType == Jcard);
                 MyCard.Instance.LoseCard(MyCard.Instance.MyCards[id].GetComponent<Card>());
+                tmpCard.Clear();
                 MyCard.Instance.SelectCardsWhite();
 
                 // Discarding the witch marks this player as the witch and ends the judgment for
