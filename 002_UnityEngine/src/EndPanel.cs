@@ -163,8 +163,6 @@ public class EndPanel : MonoBehaviour
                     GamePlayerScore.Instance.ThisPoint[ThisPointName.JudgmentThisPoint] = 3;
                     StartCoroutine(BillingScore());
 
-                    GameManager.Instance.photonView.RPC("EndRecord", PhotonTargets.MasterClient, ObscuredPrefs.GetString("PlayerID"), 4, JsonUtility.ToJson(GamePlayerScore.Instance._RecordGemList), GamePlayerScore.Instance.ThisPoint[ThisPointName.JudgmentThisPoint] + GamePlayerScore.Instance.ThisPoint[ThisPointName.CountryThisPoint]);
-
                     //判斷是否有使用寶石。
                     if (GameManager.Instance.IsUseGem(4))
                     {
@@ -277,7 +275,6 @@ public class EndPanel : MonoBehaviour
             {
                 GamePlayerScore.Instance.ThisPoint[ThisPointName.MagicThisPoint] = 1;
                 StartCoroutine(BillingScore());
-                GameManager.Instance.photonView.RPC("EndRecord", PhotonTargets.MasterClient, ObscuredPrefs.GetString("PlayerID"), 2, JsonUtility.ToJson(GamePlayerScore.Instance._RecordGemList), (GamePlayerScore.Instance.ThisPoint[ThisPointName.MagicThisPoint] + GamePlayerScore.Instance.ThisPoint[ThisPointName.CountryThisPoint]));
                 //判斷是否有使用寶石。
                 if (GameManager.Instance.IsUseGem(4))
                 {
