@@ -116,6 +116,15 @@ static partial class Scenes
         warehouse.Back_btn = Button("Back", warehouse.transform, "返回");
         warehouse.Left_btn = Button("Left", warehouse.transform, "<");
         warehouse.Right_btn = Button("Right", warehouse.transform, ">");
+        var cardList = Ui("CardList", warehouse.transform);
+        cardList.AddComponent<ListPositionCtrl>();
+        var cardBank = canvas.transform.Find("CardListBank").GetComponent<CardListBank>();
+        for (int i = 0; i < 10; i++)
+        {
+            var box = Image("ListBox" + i, cardList.transform).gameObject.AddComponent<ListBox>();
+            box.listBoxID = i;
+            box.listBank = cardBank;
+        }
 
         main.optionUI = OptionPanel(canvas.transform);
 

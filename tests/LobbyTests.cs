@@ -151,8 +151,8 @@ public class LobbyTests : GameTest
         SignUpGuest("寶石家");
         GameHost.Click("Skill");
         Engine.Step(2);
-        GameHost.Drag("ListBox2", "Slot1/Gem0");
-        GameHost.Drag("ListBox4", "Slot1/Gem2");
+        GameHost.Drag("GemList/ListBox2", "Slot1/Gem0");
+        GameHost.Drag("GemList/ListBox4", "Slot1/Gem2");
         Assert.Equal("Gem3", GameHost.Find("Slot1/Gem0").GetComponent<Image>().sprite.name);
         Assert.Equal(new byte[] { 3, 0, 5 }, GameHost.Find("Slot1").GetComponent<Skill_GemChild>().Skill_GemChild_list);
         GameHost.Drag("Slot1/Gem2", "InsideBG");
