@@ -454,6 +454,7 @@ namespace UnityEngine
         {
             var sourceGo = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
+            int mark = built.Count;
             buildDepth++;
             GameObject clone;
             try
@@ -465,11 +466,13 @@ namespace UnityEngine
                 if (parent != null) clone.transform.SetParent(parent, false);
             }
             finally { buildDepth--; }
-            foreach (var go in built.ToList()) go.woken = false;
-            built.Clear();
-            foreach (var go in map.Values.OfType<GameObject>()) go.woken = true;
-            if (buildDepth == 0 && clone.activeInHierarchy) Activate(clone);
-            else if (buildDepth > 0) built.Add(clone);
+            built.RemoveRange(mark, built.Count - mark);
+            if (buildDepth > 0) built.Add(clone); // woken with the scene being built
+            else
+            {
+                foreach (var go in map.Values.OfType<GameObject>()) go.woken = true;
+                if (clone.activeInHierarchy) Activate(clone);
+            }
             return original is GameObject ? clone : map[original];
         }
 
