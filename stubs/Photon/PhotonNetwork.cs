@@ -11,14 +11,9 @@ using System.Runtime.ExceptionServices;
 using ExitGames.Client.Photon;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient }
 
-public enum DisconnectCause
-{
-    DisconnectByServerUserLimit, ExceptionOnConnect, DisconnectByServerTimeout, DisconnectByServerLogic,
-    Exception, InvalidAuthentication, MaxCcuReached, InvalidRegion, SecurityExceptionOnConnect,
-    DisconnectByClientTimeout, InternalReceiveException, AuthenticationTicketExpired
-}
+public enum DisconnectCause { DisconnectByServerTimeout }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
@@ -312,8 +307,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
             Debug.LogWarning("RPC method '" + methodName + "' not sent. Client is not in a room.");
             return;
         }
-        bool local = target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer
-                     || target == PhotonTargets.AllBufferedViaServer || target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient;
+        bool local = target == PhotonTargets.All || target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient;
         if (local) PhotonNetwork.ExecuteRpc(this, methodName, parameters ?? new object[0]);
     }
 }

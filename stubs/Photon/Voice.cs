@@ -18,7 +18,7 @@ namespace ExitGames.Client.Photon
 
 namespace ExitGames.Client.Photon.LoadBalancing
 {
-    public enum ClientState { Uninitialized, ConnectingToMasterserver, ConnectedToMaster, Joining, Joined, Leaving, Disconnecting, Disconnected }
+    public enum ClientState { ConnectedToMaster, Joined, Disconnected }
 }
 
 public class PhotonVoiceClient

@@ -13,7 +13,7 @@ namespace UnityEngine.Purchasing
         public string id { get; internal set; }
     }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public class IAPButton : MonoBehaviour
     {

@@ -36,7 +36,6 @@ namespace UnityEngine
         public void SetTexture(string property, Texture texture) => textures[property] = texture;
         public Texture GetTexture(string property) => textures.TryGetValue(property, out var t) ? t : null;
         public void SetTextureOffset(string property, Vector2 offset) => offsets[property] = offset;
-        public Vector2 GetTextureOffset(string property) => offsets.TryGetValue(property, out var o) ? o : Vector2.zero;
     }
 
     public class Renderer : Component
@@ -64,7 +63,6 @@ namespace UnityEngine
             set => Array.Resize(ref positions, value);
         }
         public void SetPosition(int index, Vector3 p) => positions[index] = p;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class TextMesh : Component
@@ -110,9 +108,7 @@ namespace UnityEngine
     {
         float[] data = new float[0];
         public int channels { get; private set; } = 1;
-        public int frequency { get; private set; } = 44100;
         public int samples => data.Length / Math.Max(1, channels);
-        public float length => samples / (float)frequency;
 
         internal static AudioClip FromWav(byte[] wav)
         {
@@ -126,7 +122,6 @@ namespace UnityEngine
                 if (id == "fmt ")
                 {
                     clip.channels = BitConverter.ToInt16(wav, pos + 10);
-                    clip.frequency = BitConverter.ToInt32(wav, pos + 12);
                     bits = BitConverter.ToInt16(wav, pos + 22);
                 }
                 else if (id == "data")
@@ -174,7 +169,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform { get; internal set; }
-        public Vector3 point { get; internal set; }
     }
 
     public static class Physics
@@ -185,7 +179,7 @@ namespace UnityEngine
             var go = Pointer.WorldHit;
             var collider = go?.GetComponent<Collider>();
             hit = go != null && collider != null
-                ? new RaycastHit { collider = collider, transform = go.transform, point = go.transform.position }
+                ? new RaycastHit { collider = collider, transform = go.transform }
                 : default;
             return go != null && collider != null;
         }

@@ -305,8 +305,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (var c in coroutines) if (ReferenceEquals(c.owner, owner)) c.done = true;

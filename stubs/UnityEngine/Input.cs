@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, Q = 113 }
+    public enum KeyCode { None = 0, Q = 113 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public static class Input
@@ -26,7 +25,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && Pointer.releasedThisFrame;
         public static bool GetKeyDown(KeyCode key) => Pointer.keysDown.Contains(key);
         /// <summary>"Mouse X": the pointer's move this frame, scaled as Unity's default axis (0.1).</summary>
-        public static float GetAxis(string axis) => axis == "Mouse X" ? Pointer.delta.x * 0.1f : axis == "Mouse Y" ? Pointer.delta.y * 0.1f : 0f;
+        public static float GetAxis(string axis) => axis == "Mouse X" ? Pointer.delta.x * 0.1f : 0f;
         public static Touch[] touches => Pointer.touches.ToArray();
         public static int touchCount => Pointer.touches.Count;
         public static Touch GetTouch(int index) => Pointer.touches[index];
@@ -105,17 +104,14 @@ namespace UnityEngine
         {
             var over = ui && ui.activeInHierarchy ? ui : null;
             data.position = position;
-            data.delta = delta;
             if (pressedThisFrame)
             {
                 data.eligibleForClick = true;
                 data.dragging = false;
-                data.pressPosition = position;
                 if (data.pointerEnter != over) EnterExit(over);
                 var pressed = ExecuteHierarchy<IPointerDownHandler>(over, h => h.OnPointerDown(data))
                               ?? GetEventHandler<IPointerClickHandler>(over);
                 data.pointerPress = pressed;
-                data.rawPointerPress = over;
                 data.pointerDrag = GetEventHandler<IDragHandler>(over);
             }
             if (releasedThisFrame)
@@ -128,7 +124,6 @@ namespace UnityEngine
                     ExecuteHierarchy<IDropHandler>(over, h => h.OnDrop(data));
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
                 if (data.pointerDrag != null && data.dragging) Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
                 data.dragging = false;
                 data.pointerDrag = null;
@@ -147,7 +142,6 @@ namespace UnityEngine
                     Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
                     data.eligibleForClick = false;
                     data.pointerPress = null;
-                    data.rawPointerPress = null;
                 }
                 Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
             }
