@@ -62,10 +62,13 @@ public static class GameHost
         Engine.Step();
     }
 
+    /// <summary>Types into an input field, or moves a slider to a value.</summary>
     public static void Type(string path, string text)
     {
-        var field = Need(path).GetComponent<InputField>() ?? throw new ArgumentException("'" + path + "' is no input field");
-        field.text = text;
+        var go = Need(path);
+        var slider = go.GetComponent<Slider>();
+        if (slider != null) slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+        else (go.GetComponent<InputField>() ?? throw new ArgumentException("'" + path + "' is no input field or slider")).text = text;
         Engine.Step();
     }
 
@@ -153,7 +156,7 @@ public static class GameHost
     }
 
     public const string Help =
-        "click <path> | type <path> <text> | drag <from> <to> [<collider object>] | point <path> [<collider object>]\n" +
+        "click <path> | type <path> <text or slider value> | drag <from> <to> [<collider object>] | point <path> [<collider object>]\n" +
         "key <KeyCode> | wait <seconds> | page <book page> | texts | scene | help\n" +
         "A path runs from a root object (\"MainCanvas/Room\") or is the end of one (\"Room\"); quote words with spaces;\n" +
         "path#n is the n-th of several active objects with that path (\"MyCard/Card(Clone)#2\").";
