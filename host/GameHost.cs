@@ -84,8 +84,7 @@ public static class GameHost
         Engine.Step();
         Pointer.MoveTo(source);
         Engine.Step();
-        Pointer.MoveTo(target, hit);
-        if (hit == null && target.GetComponent<Collider>() != null) Pointer.MoveTo(null, target);
+        if (hit == null) Pointer.MoveTo(target); else Pointer.MoveTo(target, hit);
         Engine.Step(2);
         Pointer.Release();
         Engine.Step();
@@ -111,9 +110,8 @@ public static class GameHost
         var list = new List<(string, string)>();
         foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy))
         {
-            var text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text ?? go.GetComponent<TextMesh>()?.text;
             var field = go.GetComponent<InputField>();
-            if (field != null) text = "[" + field.text + "]";
+            var text = field != null ? "[" + field.text + "]" : Shown(go);
             if (!string.IsNullOrEmpty(text)) list.Add((Engine.PathOf(go), text));
         }
         return list;
@@ -131,8 +129,10 @@ public static class GameHost
     public static string TextOf(string path)
     {
         var go = Find(path);
-        return go?.GetComponent<Text>()?.text ?? go?.GetComponent<TMPro.TMP_Text>()?.text ?? go?.GetComponent<TextMesh>()?.text ?? go?.GetComponent<InputField>()?.text;
+        return go == null ? null : Shown(go) ?? go.GetComponent<InputField>()?.text;
     }
+
+    static string Shown(GameObject go) => go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text ?? go.GetComponent<TextMesh>()?.text;
 
     /// <summary>Runs one typed command; returns what it shows.</summary>
     public static string Run(string line)

@@ -260,21 +260,22 @@ namespace UnityEngine
 
         internal static void SendMessage(GameObject go, string name, object value)
         {
-            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList())
-            {
-                var m = FindMethod(mb.GetType(), name);
-                if (m == null) continue;
-                try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { value }); }
-                catch (TargetInvocationException e) { LogError(e.InnerException); }
-            }
+            foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) Send(mb, name, value);
+        }
+
+        static void Send(MonoBehaviour mb, string name, object value)
+        {
+            var m = FindMethod(mb.GetType(), name);
+            if (m == null) return;
+            try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { value }); }
+            catch (TargetInvocationException e) { LogError(e.InnerException); }
         }
 
         /// <summary>Calls a method by name on every MonoBehaviour of every active object (as PUN sends its callbacks).</summary>
         public static void Broadcast(string name, object value = null)
         {
             foreach (var mb in behaviours.ToList())
-                if (mb && mb.gameObject.activeInHierarchy && !mb.gameObject.isAsset && FindMethod(mb.GetType(), name) != null)
-                    SendMessage(mb.gameObject, name, value) ;
+                if (mb && mb.gameObject.activeInHierarchy && !mb.gameObject.isAsset) Send(mb, name, value);
         }
 
         internal static void LogError(Exception e)
