@@ -1,6 +1,6 @@
-// The start: runs the game server stand-in (unless GAME_API_URL names one), registers the scenes,
-// loads the first scene, and plays the player's input: click, type, drag, point, key, wait, and
-// shows the visible texts and the scene.
+// The start: runs the game server stand-in (unless GAME_API_URL names one) over GameServer.json in
+// the data folder, registers the scenes, loads the first scene, and plays the player's input: click,
+// type, drag, point, key, wait, and shows the visible texts and the scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +13,17 @@ public static class GameHost
     public static GameServer Server { get; private set; }
     public static string ApiUrl { get; private set; }
 
-    /// <summary>Starts the game fresh: stand-ins reset, the game server stand-in if GAME_API_URL is unset (it then points there), scenes, first scene.</summary>
+    /// <summary>
+    /// Starts the game fresh: stand-ins reset, the game server stand-in if GAME_API_URL is unset (it then points there; its players
+    /// are kept in GameServer.json in the data folder), scenes, first scene.
+    /// </summary>
     public static void Start()
     {
         Engine.Reset();
         ApiUrl = Environment.GetEnvironmentVariable("GAME_API_URL");
         if (string.IsNullOrEmpty(ApiUrl))
         {
-            Server = GameServer.Start();
+            Server = GameServer.Start(0, System.IO.Path.Combine(Application.persistentDataPath, "GameServer.json"));
             ApiUrl = Server.Url;
             Environment.SetEnvironmentVariable("GAME_API_URL", ApiUrl);
         }

@@ -30,6 +30,14 @@ public abstract class GameTest : IDisposable
         UnityEngine.Random.InitState(7);
     }
 
+    /// <summary>Starts the game again on a new game server stand-in over the same data folder.</summary>
+    protected void StartGameOnNewServer()
+    {
+        GameHost.Server.Stop();
+        Environment.SetEnvironmentVariable("GAME_API_URL", null);
+        StartGame();
+    }
+
     /// <summary>Also fails a test in which the game's code threw.</summary>
     public void Dispose()
     {

@@ -60,7 +60,7 @@ public class LoginTests : GameTest
         SignUpGuest("老玩家");
         ObscuredPrefs.SetFloat("Musicvolume", 0.25f);
         ObscuredPrefs.SetFloat("Audiovolume", 0.5f);
-        StartGame();
+        StartGameOnNewServer();
         Boot();
         GameHost.Click("Guest");
         WaitForScene("MainUI", 5);
@@ -71,7 +71,7 @@ public class LoginTests : GameTest
     }
 
     [Fact]
-    public void PlayGamesRegistersANewAccountThenLogsTheKnownOneIn()
+    public void PlayGamesRegistersANewAccountThenLogsTheKnownOrABoundOneIn()
     {
         Environment.SetEnvironmentVariable("PLAY_GAMES_ACCOUNT_ID", "g-1001");
         Boot();
@@ -84,11 +84,24 @@ public class LoginTests : GameTest
         Assert.Equal(id, ObscuredPrefs.GetString("GooglePlayerID"));
         Assert.Equal("Android", GamePlayerScore.Instance.PlayerPlatform);
 
-        StartGame();
+        StartGameOnNewServer();
         Boot();
         GameHost.Click("Google");
         WaitForScene("MainUI", 5);
         Assert.Equal("玩家名稱 谷歌人", Text("PlayerInformation"));
+
+        // A guest on the same device binds another account in Options, then signs in with it.
+        StartGame();
+        SignUpGuest("綁定者");
+        Environment.SetEnvironmentVariable("PLAY_GAMES_ACCOUNT_ID", "g-2002");
+        GameHost.Click("Option");
+        GameHost.Click("BindAccount");
+        WaitFor(() => !Active("BindAccount"), 2, "the bind");
+        StartGameOnNewServer();
+        Boot();
+        GameHost.Click("Google");
+        WaitForScene("MainUI", 5);
+        Assert.Equal("玩家名稱 綁定者", Text("PlayerInformation"));
     }
 
     [Fact]

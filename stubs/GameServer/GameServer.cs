@@ -1,6 +1,6 @@
-// Stand-in for the game's web API server (not the real one): an in-memory HTTP server on 127.0.0.1
-// that answers the routes the Unity client and the room plug-in call (register, login, rename,
-// gems, rankings, receipts, match records, download config and files).
+// Stand-in for the game's web API server (not the real one): an HTTP server on 127.0.0.1 that
+// answers the routes the Unity client and the room plug-in call (register, login, rename, gems,
+// rankings, receipts, match records, download config and files), keeping its players in a file.
 using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
@@ -16,6 +16,7 @@ namespace GameServerStandIn
         private static readonly string[] GemIds = { "b101", "b102", "c101", "c102", "c103" };
         private static readonly string[] RankTables = { "score", "accusation", "judgment", "witchhunt", "servant", "witch" };
         private static readonly JsonSerializerOptions JsonOptions = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        private static readonly JsonSerializerOptions StateOptions = new() { IncludeFields = true };
 
         private sealed class Player
         {
@@ -25,8 +26,15 @@ namespace GameServerStandIn
             public string AppleId;
             public string Token;
             public int EquipSlots = 3;
-            public readonly Dictionary<string, int> Gems = GemIds.ToDictionary(g => g, g => 3);
-            public readonly Dictionary<string, int> Scores = RankTables.ToDictionary(t => t, t => 0);
+            public Dictionary<string, int> Gems = GemIds.ToDictionary(g => g, g => 3);
+            public Dictionary<string, int> Scores = RankTables.ToDictionary(t => t, t => 0);
+        }
+
+        /// <summary>What the state file holds: the players and the next id.</summary>
+        private sealed class State
+        {
+            public List<Player> Players;
+            public int NextId;
         }
 
         /// <summary>An error answer: HTTP status plus the code put in the JSON body.</summary>
@@ -41,20 +49,30 @@ namespace GameServerStandIn
         private readonly List<Player> _players = new();   // in registration order
         private readonly Dictionary<string, Player> _byToken = new();
         private readonly HttpListener _listener = new();
+        private readonly string _stateFile;
         private string _announcement = "歡迎來到遊戲！<br>本週活動開跑。";
         private int _nextId = 1;
 
         /// <summary>Base URL with a trailing slash, e.g. "http://127.0.0.1:5123/".</summary>
         public string Url { get; }
 
-        private GameServer(int port)
+        private GameServer(int port, string stateFile)
         {
             Url = $"http://127.0.0.1:{port}/";
             _listener.Prefixes.Add(Url);
+            _stateFile = stateFile;
+            if (stateFile == null || !File.Exists(stateFile)) return;
+            var state = JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), StateOptions);
+            _players.AddRange(state.Players);
+            _nextId = state.NextId;
+            foreach (var player in _players.Where(p => p.Token != null)) _byToken[player.Token] = player;
         }
 
-        /// <summary>Starts a server on 127.0.0.1, on the given port or a free one when port is 0.</summary>
-        public static GameServer Start(int port = 0)
+        /// <summary>
+        /// Starts a server on 127.0.0.1, on the given port or a free one when port is 0; with a state file,
+        /// its players are read from it and written to it on each change.
+        /// </summary>
+        public static GameServer Start(int port = 0, string stateFile = null)
         {
             if (port == 0)
             {
@@ -63,7 +81,7 @@ namespace GameServerStandIn
                 port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
             }
-            var server = new GameServer(port);
+            var server = new GameServer(port, stateFile);
             server._listener.Start();
             _ = server.AcceptLoop();
             return server;
@@ -87,12 +105,17 @@ namespace GameServerStandIn
             {
                 var gems = Known(playerId).Gems;
                 gems["b101"] = b101; gems["b102"] = b102; gems["c101"] = c101; gems["c102"] = c102; gems["c103"] = c103;
+                Save();
             }
         }
 
         public void SetEquipSlots(string playerId, int count)
         {
-            lock (_lock) Known(playerId).EquipSlots = count;
+            lock (_lock)
+            {
+                Known(playerId).EquipSlots = count;
+                Save();
+            }
         }
 
         public int RankScore(string playerId, string table)
@@ -107,6 +130,13 @@ namespace GameServerStandIn
         public string PlayerIdByName(string name)
         {
             lock (_lock) return _players.FirstOrDefault(p => p.Name == name)?.Id;
+        }
+
+        /// <summary>Writes the players to the state file, if there is one (called under the lock).</summary>
+        private void Save()
+        {
+            if (_stateFile != null)
+                File.WriteAllText(_stateFile, JsonSerializer.Serialize(new State { Players = _players, NextId = _nextId }, StateOptions));
         }
 
         private Player Known(string playerId)
@@ -144,7 +174,11 @@ namespace GameServerStandIn
                     // The body is read before taking the lock, so a slow sender holds up no one else.
                     string body;
                     using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
-                    lock (_lock) data = Route(context.Request.HttpMethod, path, context.Request, body);
+                    lock (_lock)
+                    {
+                        data = Route(context.Request.HttpMethod, path, context.Request, body);
+                        if (context.Request.HttpMethod == "POST") Save();
+                    }
                 }
                 catch (ApiError error)
                 {
@@ -253,7 +287,8 @@ namespace GameServerStandIn
         private object Login(JsonElement body)
         {
             string id = Text(body, "id");
-            var player = _players.FirstOrDefault(p => p.Id == id) ?? throw new ApiError(400, 4001);
+            var player = _players.FirstOrDefault(p => p.Id == id)
+                ?? _players.FirstOrDefault(p => id != null && (p.GoogleId == id || p.AppleId == id)) ?? throw new ApiError(400, 4001);
             if (player.Token != null) _byToken.Remove(player.Token);
             player.Token = Convert.ToHexStringLower(RandomNumberGenerator.GetBytes(16));
             _byToken[player.Token] = player;
