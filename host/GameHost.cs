@@ -111,13 +111,22 @@ public static class GameHost
     public static List<(string path, string text)> Texts()
     {
         var list = new List<(string, string)>();
-        foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy))
+        foreach (var go in Engine.Objects.Where(Visible))
         {
             var field = go.GetComponent<InputField>();
             var text = field != null ? "[" + field.text + "]" : Shown(go);
             if (!string.IsNullOrEmpty(text)) list.Add((Engine.PathOf(go), text));
         }
         return list;
+    }
+
+    /// <summary>Active, and neither it nor a parent faded out by its animator's clip (alpha 0).</summary>
+    static bool Visible(GameObject go)
+    {
+        if (!go.activeInHierarchy) return false;
+        for (var t = go.transform; t != null; t = t.parent)
+            if (t.GetComponent<Animator>() != null && (t.GetComponent<Graphic>()?.color.a ?? t.GetComponent<SpriteRenderer>()?.color.a) == 0) return false;
+        return true;
     }
 
     /// <summary>The picture an object shows (placeholder art is named after what it shows), as " [name]".</summary>
@@ -151,7 +160,7 @@ public static class GameHost
             case "key": Key(words[1]); return "";
             case "wait": Engine.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return "";
             case "texts": return string.Join("\n", Texts().Select(t => t.path + ": " + t.text.Replace("\n", "\\n")));
-            case "scene": return "scene " + Scene + "\n" + string.Join("\n", Engine.Objects.Where(o => o.activeInHierarchy).Select(o => Engine.PathOf(o) + Picture(o)));
+            case "scene": return "scene " + Scene + "\n" + string.Join("\n", Engine.Objects.Where(Visible).Select(o => Engine.PathOf(o) + Picture(o)));
             case "page": Find("Book").GetComponent<Book>().currentPage = int.Parse(words[1]); return "";
             case "help": return Help;
             default: return "unknown command '" + words[0] + "'; type help";

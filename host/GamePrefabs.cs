@@ -78,7 +78,8 @@ static partial class Prefabs
         var body = Go("Body", root.transform, true, typeof(BoxCollider));
         body.tag = "Player";
         seat.PlayerAnim = Anim(body, "idle");
-        seat.ServentAnim = Anim(Go("servent", root.transform, false), "idle");
+        var servent = Go("servent", root.transform, false, typeof(SpriteRenderer));   // the servant's status mark
+        seat.ServentAnim = Anim(servent, "idle");
         seat.PlayerName = Go("Name", root.transform).AddComponent<TextMesh>();
         seat.PlayerTime = Go("Time", root.transform, false).AddComponent<TextMesh>();
         seat.TimeFire1 = Go("TimeFire1", root.transform, false, typeof(SpriteRenderer));
@@ -89,10 +90,11 @@ static partial class Prefabs
         for (int i = 0; i < 4; i++)
         {
             var back = Go("CardBack" + i, cards.transform, false, typeof(SpriteRenderer));
-            Anim(back, "ServerPlayer_CardBack");
+            back.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);   // faded out until dealt
+            Anim(back, "ServerPlayer_CardBack").Fade("ServerPlayer_CardBack", 1).Fade("ServerPlayer_CardBack_Out", 0);
             Go("Cover", back.transform, false, typeof(SpriteRenderer));
             seat.PlayerCardsList[i] = back;
         }
-        seat.PlayerStatus = new[] { Go("Status0", root.transform, false, typeof(SpriteRenderer)), Go("Status1", root.transform, false, typeof(SpriteRenderer)) };
+        seat.PlayerStatus = new[] { Go("Status0", root.transform, false, typeof(SpriteRenderer)), servent };
     }
 }

@@ -115,12 +115,13 @@ static partial class Scenes
         Anim(game.yourTurn, "YourTurn").Length("YourTurn", 1.5f);
         game.yourTurn.AddComponent<YourTurn>();
         game.StartPanel = Image("StartPanel", canvas.transform, false).gameObject;
-        Anim(game.StartPanel, "StartPanel").Length("StartPanel", 2f);
+        Anim(game.StartPanel, "StartPanel").Length("StartPanel", 2f).Fade("StartPanel", 0);
         var gameTips = Text("GameTips", canvas.transform, "", false);
-        Anim(gameTips.gameObject, "GameTips_show", ("close", "GameTips_close")).Length("GameTips_close", 2f);
+        Anim(gameTips.gameObject, "GameTips_show", ("close", "GameTips_close")).Length("GameTips_close", 2f).Fade("GameTips_close", 0);
         gameTips.gameObject.AddComponent<GameTips>();
         game.GameTips = gameTips.gameObject;
         game.Operatingtips = Image("Operatingtips", canvas.transform, false).gameObject;
+        Anim(game.Operatingtips, "Operatingtips").Length("Operatingtips", 2f).Fade("Operatingtips", 0);
         Text("Text", game.Operatingtips.transform);
         game.CardAnim = Anim(Image("CardAnim", canvas.transform, false).gameObject, "CardAnim_idle").Length("AllegationsStart", 1.5f);
         game.Judgement_Anim = Anim(Image("Judgement", canvas.transform, false).gameObject, "Judgement").Length("Judgement", 1.5f);
@@ -277,7 +278,7 @@ static partial class Scenes
         for (int i = 0; i < 3; i++)
         {
             mag.GemList[i] = Image("Gem" + i, mag.transform, false).gameObject;
-            mag.GemList[i].AddComponent<EndGemUse>().double_index = i + 1;
+            mag.GemList[i].AddComponent<EndGemUse>().double_index = new[] { 2, 1, 3 }[i];   // ×2 gem (b102), ×3 gem (b101), c103
         }
         return go;
     }

@@ -218,6 +218,7 @@ public class EffectTests : GameTest
         Assert.Equal(2, Hand().Length);
         Assert.Single(AiHand(2));
         Assert.Equal(3, AiHand(3).Length);
+        WaitFor(() => !Active("GameTips"), 3, "the tip to fade out");
     }
 
     [Fact]
@@ -305,6 +306,15 @@ public class EffectTests : GameTest
         WaitFor(() => GameManager.Instance.NowPlayer == 2, 3, "seat 2's turn");
         Assert.Equal((GamePlayerKind.MagicServant, true), (GamePlayerScore.Instance.PlayerKind, GamePlayerScore.Instance.IamMS));
         Assert.Equal("小明 - 魔僕", Text("PlayerID"));
+
+        // At another table of four, seat 2 plays the servant: its seat keeps the servant's mark through its next play.
+        AtNewTable(4, 4);
+        TakeLoadoutAndDeal();
+        Func<string, bool> mark = name => Seat(2).transform.Find(name).gameObject.activeSelf;
+        WaitFor(() => mark("servent"), 120, "seat 2's servant");
+        var servantPlay = Text("Showinfo");
+        WaitFor(() => Text("Showinfo") != servantPlay && Text("Showinfo").StartsWith(Seat(2).PlayerNickname + " "), 150, "seat 2's next play");
+        Assert.Equal((true, false), (mark("servent"), mark("Status0")));
     }
 
     [Fact]

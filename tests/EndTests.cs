@@ -93,5 +93,15 @@ public class EndTests : GameTest
         PlayRoundOut(16, new byte[] { 4, 5, 0 });
         Assert.Equal(("3", "18"), (Text("EndPanel/Row4/ThisPoint"), Text("EndPanel/Row4/ThisTotal")));
         Assert.Equal(18, GameHost.Server.RankScore(ObscuredPrefs.GetString("PlayerID"), "judgment"));
+
+        // Gem 5 alone: three times over, and one ×3 gem (b101) spent.
+        GameHost.Start();
+        Boot();
+        GameHost.Click("Guest");
+        WaitForScene("MainUI");
+        PlayRoundOut(16, new byte[] { 5, 0, 0 });
+        Assert.Equal("9", Text("EndPanel/Row4/ThisTotal"));
+        var gems = LitJson.JsonMapper.ToObject(Post("api/serv/player_gem_decr/" + ObscuredPrefs.GetString("PlayerID"), "{}"))["data"];
+        Assert.Equal((1, 2), ((int)gems["b101"], (int)gems["b102"]));
     }
 }

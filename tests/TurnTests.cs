@@ -13,6 +13,9 @@ public class TurnTests : GameTest
         return card.drop_card && card.card_s.color != Color.gray;
     }
 
+    /// <summary>The card backs a seat shows: active and not faded out by their clip.</summary>
+    static int ShownBacks(int id) => Seat(id).PlayerCardsList.Count(b => b.activeInHierarchy && b.GetComponent<SpriteRenderer>().color.a > 0);
+
     [Fact]
     public void SeatsFillWithNamedAiPlayersAndTheLoadoutStartsTheDealThatTheBeginOpens()
     {
@@ -55,6 +58,12 @@ public class TurnTests : GameTest
         WaitFor(() => GameManager.Instance.NowPlayer == 2, 3, "the next seat");
         Assert.Equal(GameStatus.Gaming, GameManager.Instance.status);
         Assert.True(Active("AiPlayer2/Time"));
+
+        // An AI seat shows as many card backs as it holds.
+        Assert.Equal(4, ShownBacks(2));
+        WaitFor(() => GameManager.Instance.NowPlayer == 3, 25, "seat 2's play");
+        Engine.Wait(1.5f);
+        Assert.Equal((3, 3), (Seat(2).AiCards.Count, ShownBacks(2)));
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 // Stand-in for Unity's built-in components and assets (not the engine itself): cameras, renderers,
 // materials, textures read from PNG bytes, audio clips read from WAV bytes, audio sources that
 // remember what they played, colliders and Physics.Raycast for the object under the pointer, and a
-// clip-less Animator state machine.
+// clip-less Animator state machine (a clip's end alpha only).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -202,8 +202,10 @@ namespace UnityEngine
         [SerializeField] string defaultState = "Default";
         [SerializeField] Dictionary<string, string> transitions = new Dictionary<string, string>();
         [SerializeField] Dictionary<string, float> lengths = new Dictionary<string, float>();
+        [SerializeField] Dictionary<string, float> endAlphas = new Dictionary<string, float>();
         string state;
         float seconds;
+        float? restAlpha;   // the alpha before a clip set one; written back when the object is enabled again
 
         /// <summary>Host set-up: the default state, trigger → state pairs, and state clip lengths.</summary>
         public Animator Setup(string defaultState, params (string trigger, string state)[] map)
@@ -213,13 +215,37 @@ namespace UnityEngine
             return this;
         }
         public Animator Length(string state, float clipSeconds) { lengths[state] = clipSeconds; return this; }
+        /// <summary>Host set-up: the alpha a state's clip leaves on the object's Graphic or SpriteRenderer when it has run.</summary>
+        public Animator Fade(string state, float alpha) { endAlphas[state] = alpha; return this; }
 
         public string CurrentState => state ?? defaultState;
 
         float Length(string s) => lengths.TryGetValue(s, out var l) ? l : 1f;
 
-        internal void Restart() { state = defaultState; seconds = 0; }
-        internal void Tick(float dt) { state ??= defaultState; seconds += dt; }
+        internal void Restart()
+        {
+            if (restAlpha is float rest) SetAlpha(rest);
+            restAlpha = null;
+            state = defaultState;
+            seconds = 0;
+        }
+
+        internal void Tick(float dt)
+        {
+            state ??= defaultState;
+            bool ends = seconds < Length(state) && seconds + dt >= Length(state);
+            seconds += dt;
+            if (ends && endAlphas.TryGetValue(state, out var alpha)) SetAlpha(alpha);
+        }
+
+        void SetAlpha(float alpha)
+        {
+            var graphic = GetComponent<UI.Graphic>();
+            var sprite = GetComponent<SpriteRenderer>();
+            restAlpha ??= graphic?.color.a ?? sprite?.color.a;
+            if (graphic != null) graphic.color = new Color(graphic.color.r, graphic.color.g, graphic.color.b, alpha);
+            if (sprite != null) sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, alpha);
+        }
 
         public void SetTrigger(string trigger)
         {
