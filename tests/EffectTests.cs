@@ -181,6 +181,15 @@ public class EffectTests : GameTest
         Assert.Equal(hands[2], Hand());
         Assert.Equal(hands[0], AiHand(2));
         Assert.Equal(hands[1], AiHand(3));
+
+        // A seat handed an empty hand gets none, whatever its last whisper left it.
+        AtNewTableWithGem(7, 2);
+        WaitForMyTurn();
+        Seat(2).AiCards.Clear();
+        Seat(3).tmpSendCards.Add((int)CardType.Whisper);
+        GameHost.Drag(CardPath(CardType.Panic), "ShowCardPanel");
+        WaitFor(() => GameManager.Instance.NowPlayer == 2, 10, "the new deal");
+        Assert.Empty(AiHand(3));
     }
 
     [Fact]

@@ -76,6 +76,7 @@ public class EndTests : GameTest
         PlayRoundOut(11, new byte[] { 3, 4, 5 });
         Assert.Equal(GamePlayerKind.Witch, GamePlayerScore.Instance.PlayerKind);
         Assert.Equal(("2", "24", "24"), (Text("EndPanel/Row1/ThisPoint"), Text("EndPanel/Row1/ThisTotal"), Text("EndPanel/GameTotal")));
+        Assert.Equal(24, GamePlayerScore.Instance.TotalPoint[TotalPointName.WitchTotalPoint]);
         Engine.Wait(1.5f);
         Assert.All(new[] { "MagManager/Gem0", "MagManager/Gem1", "MagManager/Gem2" }, g => Assert.True(Active(g)));
         Assert.Equal(new[] { "AUDIO_POINTS_EFFECT_2", "AUDIO_POINTS_EFFECT_6", "AUDIO_POINTS_EFFECT_12" },

@@ -51,6 +51,7 @@ public class LobbyTests : GameTest
         GameHost.Click("Leaderboard");
         Engine.Step(2);
         Assert.Equal(("甲甲", "2"), (Text("RankItem1/Name"), Text("RankItem1/Score")));
+        Assert.Equal(("", ""), (Text("RankItem2/Name"), Text("RankItem2/Score")));
     }
 
     [Fact]

@@ -56,6 +56,14 @@ public class MatchTests : GameTest
         Engine.Wait(14.5f);
         Assert.Equal("MainUI", GameHost.Scene);
         WaitFor(() => Text("WaitPlayer") == "等待人數 2/3", 2, "the first AI seat");
+
+        // Left while the AI seats fill: the next wait fills them again.
+        GameHost.Click("LeaveRoom");
+        WaitFor(() => PhotonNetwork.insideLobby, 2, "the lobby");
+        GameHost.Click("Room");
+        WaitFor(() => PhotonNetwork.inRoom, what: "the room");
+        Engine.Wait(14.5f);
+        WaitFor(() => Text("WaitPlayer") == "等待人數 2/3", 2, "the first AI seat again");
         WaitForScene("GameUI", 2);
         WaitFor(() => GameManager.Instance.PlayerList.Count == 3, 5, "the AI seats");
     }

@@ -483,7 +483,6 @@ public class EndPanel : MonoBehaviour
                         }
                     }
                     ThisPoint_text[i].text = "" + GamePlayerScore.Instance.ThisPoint[(ThisPointName)i];
-                    GamePlayerScore.Instance.TotalPoint[(TotalPointName)i] += GamePlayerScore.Instance.ThisPoint[(ThisPointName)i];
                     GamePlayerScore.Instance.ThisPoint[(ThisPointName)i] = 0;
                 }
             }

@@ -1146,6 +1146,7 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
+                    PlayerList[i].GetComponent<Server_Player>().tmpSendCards.Clear();
                     photonView.RPC("BigPanicReturnFirstPlayer", PhotonTargets.MasterClient);
                 }
             }

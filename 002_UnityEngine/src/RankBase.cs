@@ -21,5 +21,10 @@ public class RankBase : MonoBehaviour
             // Needs at least data.rank.Length + 1 child RankItems, or the index goes out of range.
             _rankItem[i + 1].SetInfo(null, newRankInfo.data.rank[i].name, newRankInfo.data.rank[i].score.ToString());
         }
+        // Rows after the list are emptied, so a shorter table keeps none of the previous one's.
+        for (int i = newRankInfo.data.rank.Length + 1; i < _rankItem.Length; i++)
+        {
+            _rankItem[i].SetInfo(null, "", "");
+        }
     }
 }

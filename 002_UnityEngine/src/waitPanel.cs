@@ -25,6 +25,7 @@ public class waitPanel : MonoBehaviour
         waitPlayer_txt.text = string.Empty;
         waitTime = 0;
         waitTimeMin = 0;
+        isGoToGameRoom = false;
         // The dots coroutine restarts itself after each cycle, so it runs until the object is
         // disabled.
         StartCoroutine(DelayLeaveRoom());
@@ -81,7 +82,7 @@ public class waitPanel : MonoBehaviour
             if (PhotonNetwork.isMasterClient)
             {
                 // Room time accumulates only on the master, and the (int) == 15 check plus
-                // isGoToGameRoom makes the fill start exactly once.
+                // isGoToGameRoom makes the fill start once a wait.
                 photonManager.Manager._RoomTime += Time.deltaTime;
                 if ((int)photonManager.Manager._RoomTime == 15 && !isGoToGameRoom)
                 {
