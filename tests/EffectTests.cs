@@ -204,9 +204,14 @@ public class EffectTests : GameTest
         WaitFor(() => GameHost.Find("Cardeffect_Whisper/Card_prefab1").GetComponent<BoxCollider2D>().enabled, 5, "seat 2's cards");
         Assert.Equal(new[] { "Witch", "Whisper", "DevilsDeal", "WitchTemptation" },
             Enumerable.Range(0, 4).Select(n => GameHost.Find("Cardeffect_Whisper/Card_prefab" + n + "/Content").GetComponent<SpriteRenderer>().material.GetTexture("_BackMainTex").name));
+        var drawn = GameHost.Find("Cardeffect_Whisper/Card_prefab1");
         GameHost.Click("Cardeffect_Whisper/Card_prefab1");
         WaitFor(() => Active("Cardeffect_Whisper/Wait"), 2, "the waiting text");
+        // The drawn card burns away before it leaves; the others are gone at once.
+        Assert.Equal((true, "ACardFire"), (drawn.activeSelf, drawn.GetComponent<Animator>().CurrentState));
+        Assert.False(Active("Cardeffect_Whisper/Card_prefab0"));
         Assert.Equal(new[] { CardType.WitchTemptation, CardType.DevilsDeal, CardType.Panic }, Hand());
+        WaitFor(() => !drawn.activeSelf, 1, "the fire to end");
         WaitFor(() => GameManager.Instance.NowPlayer == 2, 10, "the others' draws");
         // He took seat 2's whisper and lost his panic to seat 3, which lost its objection to seat 2.
         Assert.Equal(new[] { CardType.WitchTemptation, CardType.DevilsDeal, CardType.Whisper }, Hand());
@@ -384,5 +389,66 @@ public class EffectTests : GameTest
         // He scores as the witch: nothing, his villager point lost.
         Engine.Wait(1.5f);
         Assert.Equal((GamePlayerKind.Witch, "0", "0"), (GamePlayerScore.Instance.PlayerKind, Text("EndPanel/Row0/ThisPoint"), Text("EndPanel/GameTotal")));
+    }
+
+    /// <summary>Presses on a card, drags it onto the box and off it again, and lets go there.</summary>
+    static void DragOverAndOff(CardType type, string box)
+    {
+        var card = GameHost.Find(CardPath(type));
+        Pointer.MoveTo(card);
+        Engine.Step();
+        Pointer.Press();
+        Engine.Step();
+        Pointer.MoveTo(card);
+        Engine.Step();
+        Pointer.MoveTo(GameHost.Find(box));
+        Engine.Step(2);
+        Pointer.MoveTo(GameHost.Find("ShowCardPanel"));
+        Engine.Step(2);
+        Pointer.Release();
+        Engine.Step();
+    }
+
+    [Fact]
+    public void DropBoxesTakeOnlyTheCardLetGoOnThemWhileTheirTimerRuns()
+    {
+        SignUpGuest("小明");
+        MatchIntoNewTable(7);
+        TakeLoadoutAndDeal();
+        Cover(2, CardType.DevilsDeal);
+        WaitForMyTurn();
+        GameHost.Drag(CardPath(CardType.DevilsDeal), "ShowCardPanel", "AiPlayer3/Body");
+        WaitFor(() => Active("DevilsDealBoxUI/DevilsDealBox"), 5, "the deal box");
+        // Let go on the box once his timer has run out, the whisper is not given: the timer's pick is.
+        WaitFor(() => !TimeManager.manager.Effect_bool, 25, "the effect timer");
+        GameHost.Drag(CardPath(CardType.Whisper), "DevilsDealBox");
+        WaitFor(() => GameManager.Instance.NowPlayer == 2, 10, "the exchange");
+        Assert.Equal(new[] { CardType.WitchTemptation, CardType.Panic, CardType.Argument }, Hand());
+
+        // In seat 2's deal, a card dragged onto the box and off again is not given, though the box
+        // took a card let go on it before; the card let go on it is.
+        WaitFor(() => Active("DevilsDealBoxUI/DevilsDealBox"), 10, "seat 2's deal");
+        DragOverAndOff(CardType.Panic, "DevilsDealBox");
+        GameHost.Drag(CardPath(CardType.Argument), "DevilsDealBox");
+        WaitFor(() => GameManager.Instance.NowPlayer == 3, 10, "the exchange");
+        Assert.Contains(CardType.Panic, Hand());
+        Assert.DoesNotContain(CardType.Argument, Hand());
+
+        // The panic box the same, at a table where he holds two panics: he lets go of the second on
+        // the box after the timer of the first has run out, and plays it next turn.
+        AtNewTable(2);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        GameHost.Drag(CardPath(CardType.Panic), "ShowCardPanel");
+        WaitFor(() => Active("PanicUI/PlayerCardBox"), 5, "the panic box");
+        WaitFor(() => !TimeManager.manager.Effect_bool, 25, "the effect timer");
+        GameHost.Drag(CardPath(CardType.Panic), "PlayerCardBox");
+        WaitFor(() => GameManager.Instance.NowPlayer == 2, 15, "the panic");
+        WaitForMyTurn(120);
+        GameHost.Drag(CardPath(CardType.Panic), "ShowCardPanel");
+        WaitFor(() => Active("PanicUI/PlayerCardBox"), 5, "the panic box");
+        DragOverAndOff(CardType.Allegations, "PlayerCardBox");
+        GameHost.Drag(CardPath(CardType.Witch), "PlayerCardBox");
+        Assert.Equal(new[] { CardType.Allegations }, Hand());
     }
 }

@@ -61,12 +61,12 @@ public class Cardeffect_Panic : MonoBehaviour
     public void CloseAllCard(int CardNum)
     {
         // The coroutine reads Card_aniList[CardNum] before its first yield. That is why it starts
-        // before the list is cleared below.
+        // before the list is cleared below. The picked card stays up until its fire has played.
         StartCoroutine(Fire(CardNum));
         for (int i = 0; i < Card_aniList.Count; i++)
         {
             Card_aniList[i].GetComponent<BoxCollider2D>().enabled = false;
-            Card_aniList[i].SetActive(false);
+            if (i != CardNum) Card_aniList[i].SetActive(false);
         }
             Card_aniList.Clear();
         PanicCardList.Clear();
@@ -77,6 +77,7 @@ public class Cardeffect_Panic : MonoBehaviour
         _CardAnim.SetTrigger("Fire");
         yield return new WaitUntil(() => _CardAnim.GetCurrentAnimatorStateInfo(0).IsName("ACardFire") == true);
         yield return new WaitUntil(() => _CardAnim.GetCurrentAnimatorStateInfo(0).normalizedTime >1f && _CardAnim.IsInTransition(0)==false);
+        _CardAnim.gameObject.SetActive(false);
     }
 
 

@@ -70,11 +70,11 @@ public class Cardeffect_Whisper : MonoBehaviour {
     /// </summary>
     public void CloseAllCard(int CardNum) {
         // Fire reads Card_aniList synchronously up to its first yield, so it has to start before
-        // the list is cleared.
+        // the list is cleared. The picked card stays up until its fire has played.
         StartCoroutine(Fire(CardNum));
         for (int a = 0; a < Card_aniList.Count; a++) {
             Card_aniList[a].GetComponent<BoxCollider2D>().enabled = false;
-            Card_aniList[a].SetActive(false);
+            if (a != CardNum) Card_aniList[a].SetActive(false);
         }
         BG_img.SetActive(false);
         Wait_txt.SetActive(true);
@@ -88,6 +88,7 @@ public class Cardeffect_Whisper : MonoBehaviour {
         var _CardAnim = Card_aniList[CardNum].GetComponent<Animator>();
         _CardAnim.GetComponent<Animator>().Play("ACardFire");
         yield return new WaitUntil(() => _CardAnim.GetCurrentAnimatorStateInfo(0).normalizedTime > 1f && !_CardAnim.IsInTransition(0));
+        _CardAnim.gameObject.SetActive(false);
     }
 
     public void setWhisperLosePlayerID(int LosePlayerID) {

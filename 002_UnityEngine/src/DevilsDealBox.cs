@@ -31,8 +31,9 @@ public class DevilsDealBox : MonoBehaviour {
     void OnMouseEnter() {
         if (MyCard.Instance.DragCard != null) {
             FireCard = MyCard.Instance.DragCard.gameObject;
-            // Each time a dragged card enters, another waiter starts. Only one release ends them
-            // all.
+            // Each time a dragged card enters, a new waiter takes the place of any older one.
+            waitMouse = false;
+            StopAllCoroutines();
             StartCoroutine(waitMouseUP(MyCard.Instance.DragCard));
             StartWait = true;
         }

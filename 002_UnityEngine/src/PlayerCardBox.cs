@@ -34,12 +34,13 @@ public class PlayerCardBox : MonoBehaviour {
         transform.GetChild(0).gameObject.SetActive(true);
     }
     /// <summary>
-    /// A new wait coroutine starts every time a dragged card enters, and older waits stay pending,
-    /// so many entries can lead to many sends on one release.
+    /// A new wait coroutine starts every time a dragged card enters, in place of any older wait.
     /// </summary>
     private void OnMouseEnter() {
         if (MyCard.Instance.DragCard != null) {
             FireCard = MyCard.Instance.DragCard.gameObject;
+            waitMouse = false;
+            StopAllCoroutines();
             StartCoroutine(waitMouseUP(MyCard.Instance.DragCard));
             StartWait = true;
         }
@@ -58,7 +59,7 @@ public class PlayerCardBox : MonoBehaviour {
             StartWait = false;
             // The RPC goes to every client before the card leaves the local hand.
             GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All,
-                Cardeffect_Panic.Instance.PanicPlayerID,DragCard.cardType,PhotonNetwork.player.ID);
+                Cardeffect_Panic.Instance.PanicPlayerID,(int)DragCard.cardType,PhotonNetwork.player.ID);
             // The card is taken from the cover cards when there are any; otherwise it comes from
             // the hand.
             if (MyCard.Instance.CoverCards.Count == 0) {

@@ -168,6 +168,7 @@ namespace UnityEngine
         internal bool awoken, started, enabledCalled;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
