@@ -35,6 +35,8 @@ public class MatchTests : GameTest
     public void RoomCreatesARoomThatCanBeLeftOrFillsWithAiSeatsAfter15Seconds()
     {
         SignUpGuest("小明");
+        // A listed room of the type that is already full is not picked.
+        PhotonServer.AddRoom("Room10003", ListedRoom(1), remotePlayers: 3);
         GameHost.Click("Room");
         WaitFor(() => PhotonNetwork.inRoom, what: "the room");
         var room = PhotonNetwork.room;
@@ -49,7 +51,7 @@ public class MatchTests : GameTest
         GameHost.Click("LeaveRoom");
         Assert.False(Active("WaitingDialog"));
         WaitFor(() => PhotonNetwork.insideLobby, 2, "the lobby");
-        Assert.Empty(PhotonNetwork.GetRoomList());
+        Assert.Equal(new[] { "Room10003" }, PhotonNetwork.GetRoomList().Select(r => r.Name));
 
         GameHost.Click("Room");
         WaitFor(() => PhotonNetwork.inRoom, what: "the room");
@@ -66,5 +68,18 @@ public class MatchTests : GameTest
         WaitFor(() => Text("WaitPlayer") == "等待人數 2/3", 2, "the first AI seat again");
         WaitForScene("GameUI", 2);
         WaitFor(() => GameManager.Instance.PlayerList.Count == 3, 5, "the AI seats");
+
+        // Four seats: a player who joins while the AI seats fill does not stop the table opening.
+        GameHost.Start();
+        Boot();
+        GameHost.Click("Guest");
+        WaitForScene("MainUI");
+        GameHost.Click("RoomType");
+        GameHost.Click("Room");
+        WaitFor(() => PhotonNetwork.inRoom, what: "the room");
+        Engine.Wait(14.5f);
+        WaitFor(() => Text("WaitPlayer") == "等待人數 3/4", 3, "two AI seats");
+        PhotonServer.AddRemotePlayer("Remote2");
+        WaitForScene("GameUI", 2);
     }
 }

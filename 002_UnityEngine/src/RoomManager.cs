@@ -37,7 +37,7 @@ public class RoomManager : MonoBehaviour
         if (PhotonNetwork.GetRoomList().Length > 0)
         {
             // Rooms without an int "RoomType" property throw during this cast.
-            RoomInfo[] _room = PhotonNetwork.GetRoomList().Where(s => (int)s.CustomProperties["RoomType"] == roomtype && s.IsOpen == true).ToArray();
+            RoomInfo[] _room = PhotonNetwork.GetRoomList().Where(s => (int)s.CustomProperties["RoomType"] == roomtype && s.IsOpen == true && s.PlayerCount < s.MaxPlayers).ToArray();
             Debug.Log("Slect:" + _room.Length);
             if (_room.Length >= 1)
             {

@@ -100,16 +100,18 @@ public class waitPanel : MonoBehaviour
 
     IEnumerator DelayJoinRoom()
     {
-        // Shows the count climbing one per second, e.g. 2/4 goes to 3/4 then 4/4; the game loads
-        // when the shown count reaches MaxPlayers.
-        for (int i = 1; i <= PhotonNetwork.room.MaxPlayers - PhotonNetwork.room.PlayerCount; i++)
+        // Shows the count climbing one per second from the players in the room when the fill
+        // starts, e.g. 2/4 goes to 3/4 then 4/4; the game loads when the shown count reaches
+        // MaxPlayers.
+        int playerCount = PhotonNetwork.room.PlayerCount;
+        for (int i = 1; i <= PhotonNetwork.room.MaxPlayers - playerCount; i++)
         {
             yield return new WaitForSeconds(1);
-            if (PhotonNetwork.room.PlayerCount + i == PhotonNetwork.room.MaxPlayers)
+            if (playerCount + i == PhotonNetwork.room.MaxPlayers)
             {
                 photonView.RPC("AllLoadGameUI", PhotonTargets.All);
             }
-            waitPlayer_txt.text = "等待人數 " + (PhotonNetwork.room.PlayerCount + i) + "/" + PhotonNetwork.room.MaxPlayers;
+            waitPlayer_txt.text = "等待人數 " + (playerCount + i) + "/" + PhotonNetwork.room.MaxPlayers;
         }
     }
 
