@@ -65,6 +65,19 @@ public class EndTests : GameTest
         WaitFor(() => GamePlayerScore.Instance.ThisGameTimes == 1, 2, "the new game");
         Assert.Equal("GameUI", GameHost.Scene);
         Assert.True(PhotonNetwork.inRoom);
+
+        // At a table of four where seats 2 and 3 stand for other players (the master counts their
+        // yes as it comes), the table starts again only with the third player's yes.
+        AtNewTable(4, 4);
+        WaitFor(() => GameManager.Instance.PlayerList.Count == 4 && Seat(4).isAIPlayer, 5, "the seats");
+        var game = GameManager.Instance;
+        Seat(2).isAIPlayer = Seat(3).isAIPlayer = false;
+        for (int vote = 1; vote <= 3; vote++)
+        {
+            game.photonView.RPC("SendMasterKeepGame", PhotonTargets.MasterClient);
+            Engine.Step(2);
+            Assert.Equal(vote < 3, (bool)game);
+        }
     }
 
     [Fact]

@@ -512,6 +512,8 @@ public class GameManager : MonoBehaviour
     {
         KeepPlayerIndex++;
 
+        // The AI seats agree once, with the first vote.
+        if (KeepPlayerIndex == 1)
         for (int i = 0; i < PlayerList.Count; i++)
         {
             if (PlayerList[i].GetComponent<Server_Player>().isAIPlayer)
