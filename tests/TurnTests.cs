@@ -13,6 +13,20 @@ public class TurnTests : GameTest
         return card.drop_card && card.card_s.color != Color.gray;
     }
 
+    static CardType[] AiHand(int id) => Seat(id).AiCards.ConvertAll(c => (CardType)(int)c).ToArray();
+
+    /// <summary>Turns a seat's card face down, as a tempter's pick does.</summary>
+    static void Cover(int id, int index) => GameManager.Instance.photonView.RPC("WitchTemptationPlayerCover", PhotonTargets.All, id, index);
+
+    /// <summary>Turns every hand card of the seats face down: they hold covered cards and no hand card.</summary>
+    static void CoverHands(params int[] ids)
+    {
+        foreach (var id in ids)
+            while (id == 1 ? Hand().Length > 0 : Seat(id).AiCards.Count > 0) Cover(id, 0);
+    }
+
+    static bool Logged(string line) => new[] { Text("Info0"), Text("Info1"), Text("Info2") }.Contains(line);
+
     /// <summary>The card backs a seat shows: active and not faded out by their clip.</summary>
     static int ShownBacks(int id) => Seat(id).PlayerCardsList.Count(b => b.activeInHierarchy && b.GetComponent<SpriteRenderer>().color.a > 0);
 
@@ -130,5 +144,74 @@ public class TurnTests : GameTest
         Assert.Equal(4, Hand().Length);
         Assert.Equal(1, GameManager.Instance.NowPlayer);
         Assert.Equal("", Text("Info1"));
+    }
+
+    [Fact]
+    public void TimedOutPlayAimsOnlyAtSeatsTheCardMayTarget()
+    {
+        SignUpGuest("小明");
+        MatchIntoNewTable(4);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        // His covered accusation, when no other seat holds a hand card, goes to a seat with covered cards.
+        Cover(1, Array.IndexOf(Hand(), CardType.Allegations));
+        CoverHands(2, 3);
+        WaitFor(() => GameManager.Instance.AllegationsStartPlayer == 1, 25, "the timed-out accusation");
+        Assert.True(Logged("小明 對 " + Seat(2).PlayerNickname + " 打出指控") || Logged("小明 對 " + Seat(3).PlayerNickname + " 打出指控"));
+
+        // An accusation from his hand (of two cards, drawn away before his turn) does the same.
+        AtNewTable(4);
+        TakeLoadoutAndDeal();
+        foreach (var type in new[] { CardType.WitchTemptation, CardType.Panic })
+            GameManager.Instance.photonView.RPC("WhisperPlayerLoseCard", PhotonTargets.All, 1, Array.IndexOf(Hand(), type));
+        WaitForMyTurn();
+        CoverHands(2, 3);
+        WaitFor(() => GameManager.Instance.AllegationsStartPlayer == 1, 25, "the timed-out accusation");
+        Assert.Equal(new[] { CardType.Witch }, Hand());
+
+        // A covered temptation with no seat to tempt stays, and the turn passes.
+        AtNewTable(4);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        Cover(1, Array.IndexOf(Hand(), CardType.WitchTemptation));
+        CoverHands(2, 3);
+        WaitFor(() => GameManager.Instance.NowPlayer == 2, 25, "the timeout");
+        Assert.Equal(CardType.WitchTemptation, MyCard.Instance.CoverCards[0].GetComponent<Card>().cardType);
+    }
+
+    [Fact]
+    public void AiSeatAccusesWhenNothingElseMayBePlayedAndKeepsACardWithNoOneToTarget()
+    {
+        SignUpGuest("小明");
+        MatchIntoNewTable(1);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        // Seat 2 holds only the witch and two accusations: as for the player, it may accuse.
+        Seat(2).AiCards.Clear();
+        Seat(2).AiCards.AddRange(new object[] { (int)CardType.Witch, (int)CardType.Allegations, (int)CardType.Allegations });
+        GameHost.Drag(CardPath(CardType.TheBegin), "ShowCardPanel");
+        WaitFor(() => GameManager.Instance.AllegationsStartPlayer == 2, 10, "seat 2's accusation");
+        Assert.Equal(new[] { CardType.Witch, CardType.Allegations }, AiHand(2));
+
+        // Its covered accusation, when no other seat holds a hand card, goes to a seat with covered cards.
+        AtNewTable(20);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        Cover(2, Array.IndexOf(AiHand(2), CardType.Allegations));
+        GameHost.Drag(CardPath(CardType.TheBegin), "ShowCardPanel");
+        CoverHands(1, 3);
+        WaitFor(() => GameManager.Instance.AllegationsStartPlayer == 2, 10, "seat 2's accusation");
+        Assert.Empty(Seat(2).AiCoverCards);
+
+        // A temptation with no seat to tempt stays in its hand, and the turn passes.
+        AtNewTable(20);
+        TakeLoadoutAndDeal();
+        WaitForMyTurn();
+        Seat(2).AiCards.Clear();
+        Seat(2).AiCards.Add((int)CardType.WitchTemptation);
+        GameHost.Drag(CardPath(CardType.TheBegin), "ShowCardPanel");
+        CoverHands(1, 3);
+        WaitFor(() => GameManager.Instance.NowPlayer == 3, 10, "seat 3's turn");
+        Assert.Equal(new[] { CardType.WitchTemptation }, AiHand(2));
     }
 }

@@ -249,7 +249,7 @@ public class MyCard : MonoBehaviour
 
         for (int i = 0; i < CoverCards.Count; i++)
         {
-            Vector3 TempPosition = CoverCard1.position + new Vector3(xOffset, 0, 0) * i;
+            Vector3 TempPosition = CoverCard1.position + new Vector3(CxOffser, 0, 0) * i;
             CoverCards[i].GetComponent<Card>().MyCardNumber = i;
             iTween.MoveTo(CoverCards[i], TempPosition, 0.5f);
         }
@@ -559,7 +559,7 @@ public class MyCard : MonoBehaviour
         else if (MyCards.Count == 0)
         {
             // An empty hand has nothing to give, so TheBegin is sent in place of a card.
-            GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All, new object[] { Cardeffect_Panic.Instance.PanicPlayerID, CardType.TheBegin, PhotonNetwork.player.ID });
+            GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All, new object[] { Cardeffect_Panic.Instance.PanicPlayerID, (int)CardType.TheBegin, PhotonNetwork.player.ID });
             GameManager.Instance.PanicUI.SetActive(true);
             PlayerCardBox.Instance.PlayerShowPanel.GetComponent<PanicCards>().PanicSetActive();
         }

@@ -333,6 +333,15 @@ public class Server_Player : MonoBehaviour
                             tmpPlayers.Add(playerSc);
                         }
                     }
+                    // With none, a card that needs such a target stays and the turn passes; an
+                    // accusation picks its own target below.
+                    if (tmpPlayers.Count == 0 && Cardid != (int)CardType.Allegations)
+                    {
+                        GameManager.Instance.NextPlayerTurn();
+                        GameManager.Instance.photonView.RPC("NextPlayer", PhotonTargets.All, GameManager.Instance.NowPlayer);
+                        GameManager.Instance.photonView.RPC("StatusGaming", PhotonTargets.All);
+                        break;
+                    }
                     AiCoverCards.RemoveAt(0);
                     // The integer Random.Range excludes its upper bound, so num is a valid index
                     // when tmpPlayers has entries.
@@ -348,7 +357,7 @@ public class Server_Player : MonoBehaviour
                             GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, Cardid, tmpPlayers[num].PlayerID, PlayerID);
                             break;
                     }
-                    int AISelectPlayer = tmpPlayers[num].PlayerID;
+                    int AISelectPlayer = tmpPlayers.Count == 0 ? 0 : tmpPlayers[num].PlayerID;
                     ShowAI((CardType)Cardid, PlayerID, AISelectPlayer);
                     switch ((CardType)Cardid)
                     {
@@ -426,6 +435,9 @@ public class Server_Player : MonoBehaviour
                     }
                 }
             }
+            // As for the player, a hand of only the witch and accusations may play the accusations.
+            if (tmpCard.Count == 0)
+                tmpCard.AddRange(AiCards.FindAll(x => (int)x == (int)CardType.Allegations).ConvertAll(x => (int)x));
             if (AiCards.Count != 0)
             {
                 int num = UnityEngine.Random.Range(0, tmpCard.Count);
@@ -446,6 +458,14 @@ public class Server_Player : MonoBehaviour
                                 tmpPlayers.Add(playerSc);
                             }
                         }
+                        // With no seat to target, a card that needs one stays and the turn passes.
+                        if (tmpPlayers.Count == 0 && AiCard != (int)CardType.Allegations)
+                        {
+                            GameManager.Instance.NextPlayerTurn();
+                            GameManager.Instance.photonView.RPC("NextPlayer", PhotonTargets.All, GameManager.Instance.NowPlayer);
+                            GameManager.Instance.photonView.RPC("StatusGaming", PhotonTargets.All);
+                            break;
+                        }
                         AiCards.RemoveAt(index);
                         int num2 = UnityEngine.Random.Range(0, tmpPlayers.Count);
                         switch (AiCard)
@@ -457,7 +477,7 @@ public class Server_Player : MonoBehaviour
                                 GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, AiCard, tmpPlayers[num2].PlayerID, PlayerID);
                                 break;
                         }
-                        int AISelectPlayer = tmpPlayers[num2].PlayerID;
+                        int AISelectPlayer = tmpPlayers.Count == 0 ? 0 : tmpPlayers[num2].PlayerID;
                         ShowAI((CardType)AiCard, PlayerID, AISelectPlayer);
                         switch ((CardType)AiCard)
                         {
@@ -669,7 +689,7 @@ public class Server_Player : MonoBehaviour
                 // With an empty hand, TheBegin is sent to mean no card is given.
                 if (AiCards.Count == 0)
                 {
-                    GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All, Cardeffect_Panic.Instance.PanicPlayerID, CardType.TheBegin, PlayerID);
+                    GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All, Cardeffect_Panic.Instance.PanicPlayerID, (int)CardType.TheBegin, PlayerID);
                 }
                 else
                 {

@@ -154,8 +154,16 @@ public class TimeManager : MonoBehaviour {
                         tmpPlayers.Add(tmpP);
                     }
                 }
-                // If no other player has a card in hand, tmpPlayers is empty, Range returns 0, and
-                // the index lookups below throw.
+                // If no other player has a card in hand, tmpPlayers is empty: a card that needs
+                // such a target stays and the turn passes, and an accusation picks its own target
+                // below.
+                if (tmpPlayers.Count == 0 && tmp.cardType != CardType.Allegations)
+                {
+                    GameManager.Instance.NextPlayerTurn();
+                    GameManager.Instance.photonView.RPC("NextPlayer", PhotonTargets.All, GameManager.Instance.NowPlayer);
+                    GameManager.Instance.photonView.RPC("StatusGaming", PhotonTargets.All);
+                    return;
+                }
                 int randomIndex = UnityEngine.Random.Range(0, tmpPlayers.Count);
 
                 MyCard.Instance.LoseCoverCard(tmp);
@@ -171,7 +179,7 @@ public class TimeManager : MonoBehaviour {
                         tmpPlayers[randomIndex].PlayerID, PhotonNetwork.player.ID);
                 }
 
-                int tarID = tmpPlayers[randomIndex].PlayerID;
+                int tarID = tmpPlayers.Count == 0 ? 0 : tmpPlayers[randomIndex].PlayerID;
                 switch (tmp.cardType)
                 {
                     // Allegations can target anyone holding hand or face-down cards, so the
@@ -252,6 +260,15 @@ public class TimeManager : MonoBehaviour {
                         tmpPlayers.Add(tmpP);
                     }
                 }
+                // With no such target, a card that needs one stays and the turn passes.
+                if (tmpPlayers.Count == 0 && tmp.cardType != CardType.Allegations)
+                {
+                    GameManager.Instance.NextPlayerTurn();
+                    GameManager.Instance.photonView.RPC("NextPlayer", PhotonTargets.All, GameManager.Instance.NowPlayer);
+                    GameManager.Instance.photonView.RPC("StatusGaming", PhotonTargets.All);
+                    tmpCard.Clear();
+                    return;
+                }
                 int randomIndex = UnityEngine.Random.Range(0, tmpPlayers.Count);
 
                 MyCard.Instance.LoseCard(tmp);
@@ -265,7 +282,7 @@ public class TimeManager : MonoBehaviour {
                         tmpPlayers[randomIndex].PlayerID, PhotonNetwork.player.ID);
                 }
 
-                int tarID = tmpPlayers[randomIndex].PlayerID;
+                int tarID = tmpPlayers.Count == 0 ? 0 : tmpPlayers[randomIndex].PlayerID;
                 switch (tmp.cardType)
                 {
                     case CardType.Allegations:
@@ -387,7 +404,7 @@ public class TimeManager : MonoBehaviour {
                     MyCard.Instance.LoseCoverCard(tmpSelectCard);
                 }
                 GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All,
-                    Cardeffect_Panic.Instance.PanicPlayerID, tmpSelectCard.cardType, PhotonNetwork.player.ID);
+                    Cardeffect_Panic.Instance.PanicPlayerID, (int)tmpSelectCard.cardType, PhotonNetwork.player.ID);
 
                 MyCard.Instance.SelectCardsWhite();
                 PlayerCardBox.Instance.PlayerShowPanel.GetComponent<PanicCards>().PanicSetActive();
