@@ -20,6 +20,42 @@ public class LoginTests : GameTest
     }
 
     [Fact]
+    public void BootFetchesNewAndChangedFilesIntoTheRecordAndCachesNoFailedDownload()
+    {
+        Boot();
+        string record = Path.Combine(Application.dataPath, "Resources", "DownloadFile.json");
+        string shipped = File.ReadAllText(record);
+        string images = Path.Combine(DataDir, "download");
+        try
+        {
+            // The record lacks the last two sounds and holds an old md5 for the first shop image,
+            // whose cached file is stale; another shop image fails to download.
+            var old = LitJson.JsonMapper.ToObject(shipped);
+            ((System.Collections.IList)old["AUDIO"]).RemoveAt(18);
+            ((System.Collections.IList)old["AUDIO"]).RemoveAt(17);
+            old["IMAGE"][0]["md5"] = "0";
+            File.WriteAllText(record, old.ToJson());
+            File.WriteAllText(Path.Combine(images, "SHOP_GEMS_001.png"), "stale");
+            File.Delete(Path.Combine(images, "SHOP_INFO_002.png"));
+            GameHost.Server.Withhold("SHOP_INFO_002.png");
+            StartGame();
+            WaitFor(() => Text("ServerTxt") == "下載中... (32/32)", what: "the downloads");
+            Boot();
+            Assert.Equal(19, AudioManager.Manager.Audio_List.Count);
+            Assert.Equal(19, AudioManager.Manager.Audio_List.Select(a => a.name).Distinct().Count());
+            var kept = LitJson.JsonMapper.ToObject(File.ReadAllText(record));
+            Assert.Equal(new[] { "AUDIO_WITCH_LOSE", "AUDIO_SHOW_Card" }, new[] { (string)kept["AUDIO"][17]["name"], (string)kept["AUDIO"][18]["name"] });
+            Assert.Equal((string)kept["IMAGE"][1]["md5"], (string)kept["IMAGE"][0]["md5"]);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(images, "SHOP_GEMS_002.png")), File.ReadAllBytes(Path.Combine(images, "SHOP_GEMS_001.png")));
+            Assert.False(File.Exists(Path.Combine(images, "SHOP_INFO_002.png")));
+        }
+        finally
+        {
+            File.WriteAllText(record, shipped);
+        }
+    }
+
+    [Fact]
     public void GuestSignsUpWithANameAndArrivesInTheLobby()
     {
         Boot();

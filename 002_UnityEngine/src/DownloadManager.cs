@@ -61,13 +61,16 @@ public class DownloadManager : MonoBehaviour
         string jsonString = Resources.Load<TextAsset>("DownloadFile").text;
         JsonData jsondata = JsonMapper.ToObject(jsonString);
 
-        for (int j = 0; j < jsondata.Count; j++)
-            downloadAll += jsondata[j].Count;
+        for (int j = 0; j < downloadFildlist.Count; j++)
+            downloadAll += downloadFildlist[j].Length;
         
 
 
         for (int i = 0; i < downloadFildlist.Count; i++)
         {
+            // Entries past the record's end are new: the first pass adds and downloads them all;
+            // each entry the record already held is checked against its md5.
+            int recorded = jsondata[i].Count;
             for (int j = 0; j < downloadFildlist[i].Length; j++)
             {
                 if (downloadFildlist[i].Length > jsondata[i].Count)
@@ -80,10 +83,10 @@ public class DownloadManager : MonoBehaviour
                         data.url = downloadFildlist[i][k].url;
                         data.md5 = downloadFildlist[i][k].md5;
 
-                        newDownloadJson = JsonMapper.ToJson(data);
+                        newDownloadJson = JsonMapper.ToObject(JsonMapper.ToJson(data));
                         jsondata[i].Add(newDownloadJson);
 
-                        System.IO.File.WriteAllText(Application.dataPath + "/Resources/DownloadFile.json", jsondata.ToJson());
+                        System.IO.File.WriteAllText(Application.dataPath + "/Resources/DownloadFile.json", RecordJson(jsondata));
 
                         if (downloadFildlist[i][k].name.Contains("AUDIO"))
                         {
@@ -99,7 +102,7 @@ public class DownloadManager : MonoBehaviour
                         }
                     }
                 }
-                else
+                if (j < recorded)
                 {
                     if (downloadFildlist[i][j].md5 == jsondata[i][j]["md5"].ToString())
                     {
@@ -119,7 +122,7 @@ public class DownloadManager : MonoBehaviour
                     else
                     {
                         jsondata[i][j]["md5"] = downloadFildlist[i][j].md5;
-                        System.IO.File.WriteAllText(Application.dataPath + "/Resources/DownloadFile.json", jsondata.ToJson());
+                        System.IO.File.WriteAllText(Application.dataPath + "/Resources/DownloadFile.json", RecordJson(jsondata));
 
                         if (downloadFildlist[i][j].name.Contains("AUDIO"))
                         {
@@ -131,6 +134,9 @@ public class DownloadManager : MonoBehaviour
                         } 
                         else
                         {
+                            // The cached image is stale, so it is removed to be downloaded again.
+                            string stale = GetDownloadFilePath(downloadFildlist[i][j].name + ".png");
+                            if (stale != null) File.Delete(stale);
                             StartCoroutine(DownloadTexture(new WWW(downloadFildlist[i][j].url), downloadFildlist[i][j].name + ".png"));
                         }
                     }
@@ -138,6 +144,14 @@ public class DownloadManager : MonoBehaviour
                    
             }
         }
+    }
+
+    /// <summary>The record as JSON; JsonData.ToJson() would give back its first text after later changes.</summary>
+    private static string RecordJson(JsonData record)
+    {
+        JsonWriter writer = new JsonWriter();
+        record.ToJson(writer);
+        return writer.ToString();
     }
 
     private static string GetDownloadFilePath(string name)
@@ -165,11 +179,15 @@ public class DownloadManager : MonoBehaviour
         else
         {
             yield return (aDownload);
-            Texture2D texture = aDownload.texture;
+            // A failed download is counted but not cached, so the next start fetches it again.
+            if (string.IsNullOrEmpty(aDownload.error))
+            {
+                Texture2D texture = aDownload.texture;
 
-            // Encode texture into PNG
-            var bytes = texture.EncodeToPNG();
-            File.WriteAllBytes(filePath, bytes);
+                // Encode texture into PNG
+                var bytes = texture.EncodeToPNG();
+                File.WriteAllBytes(filePath, bytes);
+            }
             downloadindex = downloadindex + 1;
             decimal tmpF = downloadindex / (decimal)downloadAll;
             _loadingBar.value = (float)tmpF;
@@ -203,6 +221,7 @@ public class DownloadManager : MonoBehaviour
 
             audio.GetData(data, 0);
             byte[] bytes = new byte[data.Length * 4];
+            Buffer.BlockCopy(data, 0, bytes, 0, bytes.Length);
 
             File.WriteAllBytes(filePath, bytes);
             ServerTxt.text = "讀取中...";
@@ -233,6 +252,7 @@ public class DownloadManager : MonoBehaviour
 
             audio.GetData(data, 0);
             byte[] bytes = new byte[data.Length * 4];
+            Buffer.BlockCopy(data, 0, bytes, 0, bytes.Length);
             if (filePath != null)
             {
                 File.WriteAllBytes(filePath, bytes);

@@ -47,6 +47,7 @@ namespace GameServerStandIn
 
         private readonly object _lock = new();
         private readonly List<Player> _players = new();   // in registration order
+        private readonly HashSet<string> _withheld = new();   // files answered 404, as if lost
         private readonly Dictionary<string, Player> _byToken = new();
         private readonly HttpListener _listener = new();
         private readonly string _stateFile;
@@ -93,6 +94,12 @@ namespace GameServerStandIn
         }
 
         // ---- Test helpers ----
+
+        /// <summary>From now on the file (e.g. "SHOP_INFO_002.png") fails to download.</summary>
+        public void Withhold(string fileName)
+        {
+            lock (_lock) _withheld.Add(fileName);
+        }
 
         public void SetAnnouncement(string post)
         {
@@ -197,10 +204,12 @@ namespace GameServerStandIn
             }
         }
 
-        private static void ServeFile(HttpListenerResponse response, string fileName)
+        private void ServeFile(HttpListenerResponse response, string fileName)
         {
             var file = ServedFiles.All.FirstOrDefault(f => f.FileName == fileName);
-            if (file == null)
+            bool withheld;
+            lock (_lock) withheld = _withheld.Contains(fileName);
+            if (file == null || withheld)
             {
                 WriteJson(response, 404, 4040, new { });
                 return;
