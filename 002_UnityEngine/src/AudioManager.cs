@@ -20,9 +20,9 @@ public class AudioManager : MonoBehaviour
         }
         else
         {
-            // A duplicate removes only this component, but DontDestroyOnLoad below still runs for
-            // it.
+            // A duplicate removes only this component, and its object is not kept across loads.
             Destroy(this);
+            return;
         }
         DontDestroyOnLoad(this);
     }

@@ -454,7 +454,7 @@ public class DBManager : MonoBehaviour
     public void foreignApple(UnityAction<string> action, string Apple_id, string token)
     {
         //遊戲帳號
-        string email = UrlTitle + "api/foreign/google";
+        string email = UrlTitle + "api/foreign/apple";
         SendAppleID user = new SendAppleID { id = Apple_id };
         StartCoroutine(foreignPost(action, email, user.ToJsonByte(), token));
     }

@@ -12,6 +12,7 @@ public class SettingNameManager : MonoBehaviour
 
     public InputField _ChangeInput;
     public Button NickYes_btn;
+    private string sentName;
     private void Awake()
     {
         if (Manager == null)
@@ -40,7 +41,8 @@ public class SettingNameManager : MonoBehaviour
         if (!string.IsNullOrEmpty(_ChangeInput.GetComponent<InputField>().text))
         {
             // Empty input never reaches the server; the placeholder shows a prompt instead.
-            DBManager.Manager.SettingRename(NickRequest, _ChangeInput.GetComponent<InputField>().text, ObscuredPrefs.GetString("token"));
+            sentName = _ChangeInput.GetComponent<InputField>().text;
+            DBManager.Manager.SettingRename(NickRequest, sentName, ObscuredPrefs.GetString("token"));
         }
         else
         {
@@ -50,9 +52,8 @@ public class SettingNameManager : MonoBehaviour
 
     void NickRequest(string request)
     {
-        // The field is read again when the reply arrives, so edits made while waiting change the
-        // applied name.
-        PhotonNetwork.player.NickName = _ChangeInput.GetComponent<InputField>().text;
+        // The name applied is the one sent, whatever the field holds when the reply arrives.
+        PhotonNetwork.player.NickName = sentName;
         optionUI._optionUI.PlayerName.text = PhotonNetwork.player.NickName;
         MainManager.Manager.PlayerInformation.text = "玩家名稱 " + PhotonNetwork.player.NickName;
         // Closes the parent panel, not just this object.

@@ -33,9 +33,10 @@ public class ShopManager : MonoBehaviour
         }
         else
         {
-            // Only this component is destroyed on a duplicate, so its buttons and the shop build
-            // still run below.
+            // Only this component is destroyed on a duplicate; its buttons and the shop build are
+            // left to the first.
             Destroy(this);
+            return;
         }
 
         StartCoroutine(waitChild());

@@ -33,12 +33,12 @@ public class VoiceBtn : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public void OnPointerDown(PointerEventData eventData)
     {
         // PVR stays unset until the room is full and the local player is found; a press before
-        // then throws.
-        PVR.Transmit = true;
+        // then does nothing.
+        if (PVR != null) PVR.Transmit = true;
     }
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        PVR.Transmit = false;
+        if (PVR != null) PVR.Transmit = false;
     }
 }

@@ -25,8 +25,8 @@ public class optionUI : MonoBehaviour
 
     private void Awake()
     {
-        // First instance becomes _optionUI; a later one destroys only this component, yet its
-        // listeners below are still registered before it goes away.
+        // First instance becomes _optionUI; a later one destroys only this component and
+        // registers no listeners.
         if (_optionUI == null)
         {
             _optionUI = this;
@@ -34,6 +34,7 @@ public class optionUI : MonoBehaviour
         else
         {
             Destroy(this);
+            return;
         }
 
         is_tipsbtn.onClick.AddListener(() =>

@@ -25,9 +25,10 @@ public class photonManager : Photon.PunBehaviour
         }
         else
         {
+            // A duplicate removes only this component, and its object is not kept across loads.
             Destroy(this);
+            return;
         }
-        // Runs even on the duplicate that was just destroyed.
         DontDestroyOnLoad(this);
 
         // Once the master client loads a level, the other clients in the room follow it.
