@@ -5,18 +5,7 @@ using Xunit;
 /// <summary>Job 14: the cards' effects, played by the player (through his input) and by the AI seats.</summary>
 public class EffectTests : GameTest
 {
-    static CardType[] Hand() => MyCard.Instance.MyCards.ConvertAll(c => c.GetComponent<Card>().cardType).ToArray();
-
-    static CardType[] AiHand(int id) => Seat(id).AiCards.ConvertAll(c => (CardType)(int)c).ToArray();
-
     static CardType[] AiCovered(int id) => Seat(id).AiCoverCards.ConvertAll(c => (CardType)(int)c).ToArray();
-
-    /// <summary>Turns a seat's card face down as a tempter's pick does (the seat must play it first).</summary>
-    static void Cover(int id, CardType type)
-    {
-        int index = id == 1 ? Array.IndexOf(Hand(), type) : Array.IndexOf(AiHand(id), type);
-        GameManager.Instance.photonView.RPC("WitchTemptationPlayerCover", PhotonTargets.All, id, index);
-    }
 
     /// <summary>At a new table, the player takes a saved loadout of the one gem (Next, then Yes on the loadout panel) and waits for the deal.</summary>
     static void AtNewTableWithGem(int seed, byte gem)

@@ -108,6 +108,17 @@ public abstract class GameTest : IDisposable
         return "MyCard/Card(Clone)#" + (cards.FindIndex(c => c.GetComponent<Card>().cardType == type) + 1);
     }
 
+    protected static CardType[] Hand() => MyCard.Instance.MyCards.ConvertAll(c => c.GetComponent<Card>().cardType).ToArray();
+
+    protected static CardType[] AiHand(int id) => Seat(id).AiCards.ConvertAll(c => (CardType)(int)c).ToArray();
+
+    /// <summary>Turns a seat's first card of the type face down as a tempter's pick does (the seat must play it first).</summary>
+    protected static void Cover(int id, CardType type)
+    {
+        int index = id == 1 ? Array.IndexOf(Hand(), type) : Array.IndexOf(AiHand(id), type);
+        GameManager.Instance.photonView.RPC("WitchTemptationPlayerCover", PhotonTargets.All, id, index);
+    }
+
     protected static Server_Player Seat(int id) => GameManager.Instance.PlayerList.Select(p => p.GetComponent<Server_Player>()).First(s => s.PlayerID == id);
 
     /// <summary>Starts the game again: the signed-up guest logs straight in and sits at a new table of the seats (the lobby's seat button) dealt by the seed.</summary>

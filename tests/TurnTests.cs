@@ -5,24 +5,17 @@ using Xunit;
 /// <summary>Jobs 12 and 13: seats, loadout and deal, the opening, and turns at a three-seat table.</summary>
 public class TurnTests : GameTest
 {
-    static CardType[] Hand() => MyCard.Instance.MyCards.ConvertAll(c => c.GetComponent<Card>().cardType).ToArray();
-
     static bool Playable(CardType type)
     {
         var card = MyCard.Instance.MyCards.Find(c => c.GetComponent<Card>().cardType == type).GetComponent<Card>();
         return card.drop_card && card.card_s.color != Color.gray;
     }
 
-    static CardType[] AiHand(int id) => Seat(id).AiCards.ConvertAll(c => (CardType)(int)c).ToArray();
-
-    /// <summary>Turns a seat's card face down, as a tempter's pick does.</summary>
-    static void Cover(int id, int index) => GameManager.Instance.photonView.RPC("WitchTemptationPlayerCover", PhotonTargets.All, id, index);
-
     /// <summary>Turns every hand card of the seats face down: they hold covered cards and no hand card.</summary>
     static void CoverHands(params int[] ids)
     {
         foreach (var id in ids)
-            while (id == 1 ? Hand().Length > 0 : Seat(id).AiCards.Count > 0) Cover(id, 0);
+            while (id == 1 ? Hand().Length > 0 : Seat(id).AiCards.Count > 0) Cover(id, id == 1 ? Hand()[0] : AiHand(id)[0]);
     }
 
     static bool Logged(string line) => new[] { Text("Info0"), Text("Info1"), Text("Info2") }.Contains(line);
@@ -154,7 +147,7 @@ public class TurnTests : GameTest
         TakeLoadoutAndDeal();
         WaitForMyTurn();
         // His covered accusation, when no other seat holds a hand card, goes to a seat with covered cards.
-        Cover(1, Array.IndexOf(Hand(), CardType.Allegations));
+        Cover(1, CardType.Allegations);
         CoverHands(2, 3);
         WaitFor(() => GameManager.Instance.AllegationsStartPlayer == 1, 25, "the timed-out accusation");
         Assert.True(Logged("小明 對 " + Seat(2).PlayerNickname + " 打出指控") || Logged("小明 對 " + Seat(3).PlayerNickname + " 打出指控"));
@@ -173,7 +166,7 @@ public class TurnTests : GameTest
         AtNewTable(4);
         TakeLoadoutAndDeal();
         WaitForMyTurn();
-        Cover(1, Array.IndexOf(Hand(), CardType.WitchTemptation));
+        Cover(1, CardType.WitchTemptation);
         CoverHands(2, 3);
         WaitFor(() => GameManager.Instance.NowPlayer == 2, 25, "the timeout");
         Assert.Equal(CardType.WitchTemptation, MyCard.Instance.CoverCards[0].GetComponent<Card>().cardType);
@@ -197,7 +190,7 @@ public class TurnTests : GameTest
         AtNewTable(20);
         TakeLoadoutAndDeal();
         WaitForMyTurn();
-        Cover(2, Array.IndexOf(AiHand(2), CardType.Allegations));
+        Cover(2, CardType.Allegations);
         GameHost.Drag(CardPath(CardType.TheBegin), "ShowCardPanel");
         CoverHands(1, 3);
         WaitFor(() => GameManager.Instance.AllegationsStartPlayer == 2, 10, "seat 2's accusation");
