@@ -2,7 +2,7 @@ using Common;
 using Common.Tool;
 using Xunit;
 
-/// <summary>The shared library (001_Common): conversions, table reads, chunking, sizes and colours.</summary>
+/// <summary>The shared library (Common): conversions, table reads, chunking, sizes and colours.</summary>
 public class CommonTests
 {
     [Fact]
