@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 14: the cards' effects, played by the player (through his input) and by the AI seats.</summary>
+/// <summary>The cards' effects, played by the player (through his input) and by the AI seats.</summary>
 public class EffectTests : GameTest
 {
     static CardType[] AiCovered(int id) => Seat(id).AiCoverCards.ConvertAll(c => (CardType)(int)c).ToArray();

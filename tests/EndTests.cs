@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 15: a round's end played out by the timers and AI seats, its scoring and record, and what follows.</summary>
+/// <summary>A round's end played out by the timers and AI seats, its scoring and record, and what follows.</summary>
 public class EndTests : GameTest
 {
     /// <summary>Sits at a new table dealt by the seed (with a saved loadout chosen, if given) and lets the round play itself out.</summary>

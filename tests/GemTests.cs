@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 16 (in-game gems) and the in-game options of job 8.</summary>
+/// <summary>In-game gems, and the options opened from the table.</summary>
 public class GemTests : GameTest
 {
     [Fact]

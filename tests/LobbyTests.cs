@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 5-10: lobby settings, rankings, announcement, options, shop, gem loadouts.</summary>
+/// <summary>Lobby settings, rankings, announcement, options, shop, gem loadouts.</summary>
 public class LobbyTests : GameTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-4: boot and download, guest sign-up, returning guest, Play Games sign-in.</summary>
+/// <summary>Boot and download, guest sign-up, returning guest, Play Games sign-in.</summary>
 public class LoginTests : GameTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 11: matchmaking from the lobby's Room button to the table.</summary>
+/// <summary>Matchmaking from the lobby's Room button to the table.</summary>
 public class MatchTests : GameTest
 {
     static RoomOptions ListedRoom(int type, bool open = true) => new RoomOptions

@@ -2,7 +2,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12 and 13: seats, loadout and deal, the opening, and turns at a three-seat table.</summary>
+/// <summary>Seats, loadout and deal, the opening, and turns at a three-seat table.</summary>
 public class TurnTests : GameTest
 {
     static bool Playable(CardType type)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 17: push-to-talk and the room's voice group; a player leaving; the connection dropping.</summary>
+/// <summary>Push-to-talk and the room's voice group; a player leaving; the connection dropping.</summary>
 public class VoiceTests : GameTest
 {
     [Fact]
