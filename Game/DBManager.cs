@@ -89,30 +89,30 @@ public class DBManager : MonoBehaviour
 
     public void register(UnityAction<string> action, string newname)
     {
-        string email = UrlTitle + "api/register";
+        string url = UrlTitle + "api/register";
         SendnewName user = new SendnewName { name = newname };
-        StartCoroutine(HttpPost(action, email, user.ToJsonByte()));
+        StartCoroutine(HttpPost(action, url, user.ToJsonByte()));
     }
 
     public void registerGoogle(UnityAction<string> action, string Google_id, string _name)
     {
-        string email = UrlTitle + "api/register/google";
+        string url = UrlTitle + "api/register/google";
         SendGoogleID user = new SendGoogleID { id = Google_id, name = _name };
-        StartCoroutine(HttpPost(action, email, user.ToJsonByte()));
+        StartCoroutine(HttpPost(action, url, user.ToJsonByte()));
     }
 
     public void registerApple(UnityAction<string> action, string Apple_id, string _name)
     {
-        string email = UrlTitle + "api/register/apple";
+        string url = UrlTitle + "api/register/apple";
         SendAppleID user = new SendAppleID { id = Apple_id, name = _name };
-        StartCoroutine(HttpPost(action, email, user.ToJsonByte()));
+        StartCoroutine(HttpPost(action, url, user.ToJsonByte()));
     }
 
     public void Login(UnityAction<string> action, string Login_id)
     {
-        string email = UrlTitle + "api/login";
+        string url = UrlTitle + "api/login";
         SendLoginID user = new SendLoginID { id = Login_id };
-        StartCoroutine(HttpPost(action, email, user.ToJsonByte()));
+        StartCoroutine(HttpPost(action, url, user.ToJsonByte()));
     }
 
     public IEnumerator HttpPost(UnityAction<string> callback, string url, byte[] jsonbyte)
@@ -156,9 +156,9 @@ public class DBManager : MonoBehaviour
 
     public void rename(UnityAction<string> action, string newname, string token)
     {
-        string user_name = UrlTitle + "api/rename";
+        string url = UrlTitle + "api/rename";
         SendnewName user = new SendnewName { name = newname };
-        StartCoroutine(NamePost(action, user_name, user.ToJsonByte(), token));
+        StartCoroutine(NamePost(action, url, user.ToJsonByte(), token));
     }
 
     public IEnumerator NamePost(UnityAction<string> callback, string url, byte[] jsonbyte,string token)
@@ -205,9 +205,9 @@ public class DBManager : MonoBehaviour
     //SettingName
     public void SettingRename(UnityAction<string> action, string newname, string token)
     {
-        string user_name = UrlTitle + "api/rename";
+        string url = UrlTitle + "api/rename";
         SendnewName user = new SendnewName { name = newname };
-        StartCoroutine(SettingNamePost(action, user_name, user.ToJsonByte(), token));
+        StartCoroutine(SettingNamePost(action, url, user.ToJsonByte(), token));
     }
 
     public IEnumerator SettingNamePost(UnityAction<string> callback, string url, byte[] jsonbyte,string token)
@@ -254,40 +254,40 @@ public class DBManager : MonoBehaviour
     //Rank
     public void RankWitch(UnityAction<string> action,string token){
         string url = UrlTitle + "api/rank/witch";
-        StartCoroutine(RankPost(action, url, null,token));
+        StartCoroutine(RankGet(action, url, null,token));
     }
 
     public void RankServant(UnityAction<string> action,string token)
     {
         string url = UrlTitle + "api/rank/servant";
-        StartCoroutine(RankPost(action, url, null,token));
+        StartCoroutine(RankGet(action, url, null,token));
     }
 
     public void RankHuman(UnityAction<string> action,string token)
     {
         string url = UrlTitle + "api/rank/witchhunt";
-        StartCoroutine(RankPost(action, url, null,token));
+        StartCoroutine(RankGet(action, url, null,token));
     }
 
     public void RankJudgment(UnityAction<string> action,string token)
     {
         string url = UrlTitle + "api/rank/judgment";
-        StartCoroutine(RankPost(action, url, null,token));
+        StartCoroutine(RankGet(action, url, null,token));
     }
 
     public void RankAccusation(UnityAction<string> action,string token)
     {
         string url = UrlTitle + "api/rank/accusation";
-        StartCoroutine(RankPost(action, url, null,token));
+        StartCoroutine(RankGet(action, url, null,token));
     }
 
     public void RankScore(UnityAction<string> action,string token)
     {
         string url = UrlTitle + "api/rank/score";
-        StartCoroutine(RankPost(action, url, null,token));
+        StartCoroutine(RankGet(action, url, null,token));
     }
 
-    public IEnumerator RankPost(UnityAction<string> callback, string url, byte[] jsonbyte,string token)
+    public IEnumerator RankGet(UnityAction<string> callback, string url, byte[] jsonbyte,string token)
     {
         UnityWebRequest request = new UnityWebRequest()
         {
@@ -446,17 +446,17 @@ public class DBManager : MonoBehaviour
     public void foreignGoogle(UnityAction<string> action, string Google_id,string token)
     {
         //遊戲帳號
-        string email = UrlTitle + "api/foreign/google";
+        string url = UrlTitle + "api/foreign/google";
         SendGoogleID user = new SendGoogleID { id = Google_id };
-        StartCoroutine(foreignPost(action, email, user.ToJsonByte(), token));
+        StartCoroutine(foreignPost(action, url, user.ToJsonByte(), token));
     }
 
     public void foreignApple(UnityAction<string> action, string Apple_id, string token)
     {
         //遊戲帳號
-        string email = UrlTitle + "api/foreign/apple";
+        string url = UrlTitle + "api/foreign/apple";
         SendAppleID user = new SendAppleID { id = Apple_id };
-        StartCoroutine(foreignPost(action, email, user.ToJsonByte(), token));
+        StartCoroutine(foreignPost(action, url, user.ToJsonByte(), token));
     }
 
     public IEnumerator foreignPost(UnityAction<string> callback, string url, byte[] jsonbyte, string token)

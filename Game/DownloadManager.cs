@@ -35,10 +35,10 @@ public class DownloadManager : MonoBehaviour
             Destroy(this);
         }
 
-        string dir2 = UnityEngine.Application.persistentDataPath + "/download";
-        if (!System.IO.Directory.Exists(dir2))
+        string downloadDir = UnityEngine.Application.persistentDataPath + "/download";
+        if (!System.IO.Directory.Exists(downloadDir))
         {
-            System.IO.Directory.CreateDirectory(dir2);
+            System.IO.Directory.CreateDirectory(downloadDir);
         }
 
         DBManager.Manager.getConfig(HttpRequest);

@@ -217,15 +217,14 @@ public class GameManager : MonoBehaviour
         for (int i = 1; i <= PhotonNetwork.room.MaxPlayers; i++)
         {
             int sendCards = (StartGroup.Count / PhotonNetwork.room.MaxPlayers);
-            List<object> stringArray = new List<object>();
+            List<object> cards = new List<object>();
             for (int j = (i - 1) * sendCards; j < sendCards * i; j++)
             {
                 if (StartGroup[j] == 0)
                     photonView.RPC("SendStartPlayer", PhotonTargets.All, i);
-                stringArray.Add(StartGroup[j]);
+                cards.Add(StartGroup[j]);
             }
-            object[] objects = stringArray.ToArray();
-            photonView.RPC("SendStartPlayerCards", PhotonTargets.All, objects, i);
+            photonView.RPC("SendStartPlayerCards", PhotonTargets.All, cards.ToArray(), i);
         }
     }
 
@@ -844,13 +843,12 @@ public class GameManager : MonoBehaviour
             }
             else if (PlayerList[i].GetComponent<Server_Player>().PlayerID == PlayerID && PlayerList[i].GetComponent<Server_Player>().isAIPlayer && PhotonNetwork.player.IsMasterClient)
             {
-                List<object> stringArray = new List<object>();
+                List<object> cards = new List<object>();
                 for (int j = 0; j < PlayerList[i].GetComponent<Server_Player>().AiCards.Count; j++)
                 {
-                    stringArray.Add(PlayerList[i].GetComponent<Server_Player>().AiCards[j]);
+                    cards.Add(PlayerList[i].GetComponent<Server_Player>().AiCards[j]);
                 }
-                object[] objects = stringArray.ToArray();
-                photonView.RPC("WitchTemptationReturnToPlayer", PhotonTargets.All, SendID, objects);
+                photonView.RPC("WitchTemptationReturnToPlayer", PhotonTargets.All, SendID, cards.ToArray());
             }
         }
 
@@ -1101,17 +1099,16 @@ public class GameManager : MonoBehaviour
             }
             else if (PlayerList[i].GetComponent<Server_Player>().PlayerID == UpPlayerID && PlayerList[i].GetComponent<Server_Player>().isAIPlayer && PhotonNetwork.player.IsMasterClient)
             {
-                List<object> stringArray = new List<object>();
+                List<object> cards = new List<object>();
                 for (int j = 0; j < PlayerList[i].GetComponent<Server_Player>().AiCards.Count; j++)
                 {
-                    stringArray.Add(PlayerList[i].GetComponent<Server_Player>().AiCards[j]);
+                    cards.Add(PlayerList[i].GetComponent<Server_Player>().AiCards[j]);
                 }
                 for (int j = 0; j < PlayerList[i].GetComponent<Server_Player>().AiCoverCards.Count; j++)
                 {
-                    stringArray.Add(PlayerList[i].GetComponent<Server_Player>().AiCoverCards[j]);
+                    cards.Add(PlayerList[i].GetComponent<Server_Player>().AiCoverCards[j]);
                 }
-                object[] objects = stringArray.ToArray();
-                photonView.RPC("BigPanicReturnToPlayer", PhotonTargets.All, SendID, objects, UpPlayerID);
+                photonView.RPC("BigPanicReturnToPlayer", PhotonTargets.All, SendID, cards.ToArray(), UpPlayerID);
             }
         }
     }
@@ -1231,13 +1228,12 @@ public class GameManager : MonoBehaviour
             }
             else if (PlayerList[i].GetComponent<Server_Player>().PlayerID == OtherPlayerID && PlayerList[i].GetComponent<Server_Player>().isAIPlayer && PhotonNetwork.player.IsMasterClient)
             {
-                List<object> stringArray = new List<object>();
+                List<object> cards = new List<object>();
                 for (int j = 0; j < PlayerList[i].GetComponent<Server_Player>().AiCards.Count; j++)
                 {
-                    stringArray.Add(PlayerList[i].GetComponent<Server_Player>().AiCards[j]);
+                    cards.Add(PlayerList[i].GetComponent<Server_Player>().AiCards[j]);
                 }
-                object[] objects = stringArray.ToArray();
-                photonView.RPC("WhisperReturnToPlayer", PhotonTargets.All, SendID, objects, OtherPlayerID);
+                photonView.RPC("WhisperReturnToPlayer", PhotonTargets.All, SendID, cards.ToArray(), OtherPlayerID);
             }
         }
     }

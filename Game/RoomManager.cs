@@ -69,27 +69,27 @@ public class RoomManager : MonoBehaviour
         // The room name and voice number come from a single random draw of five digits, 10000 to
         // 99998; on a name clash JoinOrCreate joins the room that already exists.
         int RandomRoomNumber = Random.Range(10000, 99999);
-        RoomOptions Room = new RoomOptions();
+        RoomOptions Options = new RoomOptions();
 
-        Room.IsOpen = true;
+        Options.IsOpen = true;
         // For example, room type 2 makes a room for 4 players. This must match the label shown in
         // RoomItem.
-        Room.MaxPlayers = (byte)(RoomType + 2);
+        Options.MaxPlayers = (byte)(RoomType + 2);
 
-        Room.Plugins= new string[] { "GameRoomPlugin"};
+        Options.Plugins= new string[] { "GameRoomPlugin"};
 
-        ExitGames.Client.Photon.Hashtable RoomInfo = new ExitGames.Client.Photon.Hashtable();
-        RoomInfo.Add("RoomType", (int)RoomType);
-        RoomInfo.Add("RoomTime", 20); //遊戲時間 *可更改
-        RoomInfo.Add("RoomRandomCards", SelectRoom(RoomType));
-        RoomInfo.Add("RoomVoice", RandomRoomNumber);
-        RoomInfo.Add("GameTimes", GameNumber);
-        Room.CustomRoomProperties = RoomInfo;
+        ExitGames.Client.Photon.Hashtable Properties = new ExitGames.Client.Photon.Hashtable();
+        Properties.Add("RoomType", (int)RoomType);
+        Properties.Add("RoomTime", 20); //遊戲時間 *可更改
+        Properties.Add("RoomRandomCards", SelectRoom(RoomType));
+        Properties.Add("RoomVoice", RandomRoomNumber);
+        Properties.Add("GameTimes", GameNumber);
+        Options.CustomRoomProperties = Properties;
 
         // Only these keys are visible in the lobby, and OnClick_Room filters on "RoomType".
-        Room.CustomRoomPropertiesForLobby = new string[] { "RoomType", "RoomTime", "GameTimes" };
+        Options.CustomRoomPropertiesForLobby = new string[] { "RoomType", "RoomTime", "GameTimes" };
 
-        PhotonNetwork.JoinOrCreateRoom("Room" + RandomRoomNumber, Room, TypedLobby.Default);
+        PhotonNetwork.JoinOrCreateRoom("Room" + RandomRoomNumber, Options, TypedLobby.Default);
         WaitingDialog.SetActive(true);
         WaitingDialog.GetComponent<waitPanel>().roomtype = RoomType;
         Debug.Log("CreateRoom " + RandomRoomNumber);

@@ -343,9 +343,9 @@ public class Server_Player : MonoBehaviour
                         break;
                     }
                     AiCoverCards.RemoveAt(0);
-                    // The integer Random.Range excludes its upper bound, so num is a valid index
-                    // when tmpPlayers has entries.
-                    int num = UnityEngine.Random.Range(0, tmpPlayers.Count);
+                    // The integer Random.Range excludes its upper bound, so targetIndex is a valid
+                    // index when tmpPlayers has entries.
+                    int targetIndex = UnityEngine.Random.Range(0, tmpPlayers.Count);
                     switch (Cardid)
                     {
                         // Allegations does not announce this first target; it picks its own target
@@ -354,10 +354,10 @@ public class Server_Player : MonoBehaviour
                             break;
                         default:
                             // 告訴大家要顯示哪個牌＋哪位玩家的角色認知
-                            GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, Cardid, tmpPlayers[num].PlayerID, PlayerID);
+                            GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, Cardid, tmpPlayers[targetIndex].PlayerID, PlayerID);
                             break;
                     }
-                    int AISelectPlayer = tmpPlayers.Count == 0 ? 0 : tmpPlayers[num].PlayerID;
+                    int AISelectPlayer = tmpPlayers.Count == 0 ? 0 : tmpPlayers[targetIndex].PlayerID;
                     ShowAI((CardType)Cardid, PlayerID, AISelectPlayer);
                     switch ((CardType)Cardid)
                     {
@@ -373,8 +373,8 @@ public class Server_Player : MonoBehaviour
                                     tmpPlayers.Add(playerSc);
                                 }
                             }
-                            int num2 = UnityEngine.Random.Range(0, tmpPlayers.Count);
-                            int AllegationsID = tmpPlayers[num2].PlayerID;
+                            int allegationsIndex = UnityEngine.Random.Range(0, tmpPlayers.Count);
+                            int AllegationsID = tmpPlayers[allegationsIndex].PlayerID;
                             GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, Cardid, AllegationsID, PlayerID);
                             GameManager.Instance.photonView.RPC("Allegations", PhotonTargets.All, AllegationsID, PlayerID);
                             break;
@@ -440,8 +440,8 @@ public class Server_Player : MonoBehaviour
                 tmpCard.AddRange(AiCards.FindAll(x => (int)x == (int)CardType.Allegations).ConvertAll(x => (int)x));
             if (AiCards.Count != 0)
             {
-                int num = UnityEngine.Random.Range(0, tmpCard.Count);
-                int AiCard = tmpCard[num];
+                int cardIndex = UnityEngine.Random.Range(0, tmpCard.Count);
+                int AiCard = tmpCard[cardIndex];
                 // FindIndex removes the first copy of the chosen card type.
                 int index = AiCards.FindIndex(x => (int)x == AiCard);
                 switch ((CardType)AiCard)
@@ -467,17 +467,17 @@ public class Server_Player : MonoBehaviour
                             break;
                         }
                         AiCards.RemoveAt(index);
-                        int num2 = UnityEngine.Random.Range(0, tmpPlayers.Count);
+                        int targetIndex = UnityEngine.Random.Range(0, tmpPlayers.Count);
                         switch (AiCard)
                         {
                             case (int)CardType.Allegations:
                                 break;
                             default:
                                 // 告訴大家要顯示哪個牌＋哪位玩家的角色認知
-                                GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, AiCard, tmpPlayers[num2].PlayerID, PlayerID);
+                                GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, AiCard, tmpPlayers[targetIndex].PlayerID, PlayerID);
                                 break;
                         }
-                        int AISelectPlayer = tmpPlayers.Count == 0 ? 0 : tmpPlayers[num2].PlayerID;
+                        int AISelectPlayer = tmpPlayers.Count == 0 ? 0 : tmpPlayers[targetIndex].PlayerID;
                         ShowAI((CardType)AiCard, PlayerID, AISelectPlayer);
                         switch ((CardType)AiCard)
                         {
@@ -491,8 +491,8 @@ public class Server_Player : MonoBehaviour
                                         tmpPlayers.Add(playerSc);
                                     }
                                 }
-                                int num3 = UnityEngine.Random.Range(0, tmpPlayers.Count);
-                                int AllegationsID = tmpPlayers[num3].PlayerID;
+                                int allegationsIndex = UnityEngine.Random.Range(0, tmpPlayers.Count);
+                                int AllegationsID = tmpPlayers[allegationsIndex].PlayerID;
                                 GameManager.Instance.photonView.RPC("ShowCardToPanel", PhotonTargets.All, AiCard, AllegationsID, PlayerID);
                                 GameManager.Instance.photonView.RPC("Allegations", PhotonTargets.All, AllegationsID, PlayerID);
                                 break;
@@ -693,9 +693,9 @@ public class Server_Player : MonoBehaviour
                 }
                 else
                 {
-                    int num = UnityEngine.Random.Range(0, AiCards.Count);
-                    GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All, Cardeffect_Panic.Instance.PanicPlayerID, AiCards[num], PlayerID);
-                    AiCards.RemoveAt(num);
+                    int cardIndex = UnityEngine.Random.Range(0, AiCards.Count);
+                    GameManager.Instance.photonView.RPC("PanicSendCardToFirstPlayer", PhotonTargets.All, Cardeffect_Panic.Instance.PanicPlayerID, AiCards[cardIndex], PlayerID);
+                    AiCards.RemoveAt(cardIndex);
                 }
                 break;
             //針鼠
@@ -703,9 +703,9 @@ public class Server_Player : MonoBehaviour
                 int AINum = UnityEngine.Random.Range(0, tmpSendCards.Count);
                 int WhisperSend = (int)tmpSendCards[AINum];
                 AIWhisperGetTheCardNumber = WhisperSend;
-                // The card at the chosen index is taken from the next seat (UpPlayer), and its
+                // The card at the chosen index is taken from the next seat (DownPlayer), and its
                 // value is kept for AIaddWhisperCard.
-                GameManager.Instance.photonView.RPC("WhisperPlayerLoseCard", PhotonTargets.All, UpPlayer(PlayerID), AINum);
+                GameManager.Instance.photonView.RPC("WhisperPlayerLoseCard", PhotonTargets.All, DownPlayer(PlayerID), AINum);
                 GameManager.Instance.photonView.RPC("WhisperReturnFirstPlayer", PhotonTargets.All, Cardeffect_Whisper.Instance.Whisper_PlayerID);
 
                 break;
@@ -784,18 +784,18 @@ public class Server_Player : MonoBehaviour
     /// <summary>
     /// Gives the same next-seat wrap as AIWhisperPlay.
     /// </summary>
-    private int UpPlayer(int PlayerID)
+    private int DownPlayer(int PlayerID)
     {
-        int Up = PlayerID;
-        if (Up < GameManager.Instance.PlayerList.Count)
+        int Down = PlayerID;
+        if (Down < GameManager.Instance.PlayerList.Count)
         {
-            Up += 1;
-            return Up;
+            Down += 1;
+            return Down;
         }
         else
         {
-            Up = 1;
-            return Up;
+            Down = 1;
+            return Down;
         }
     }
     //針鼠要把得到的牌ＡＤＤ
