@@ -22,7 +22,7 @@ public class Card_Ani : MonoBehaviour
 
     private void Awake()
     {
-        waitTime = 1f / (float)fps;
+        waitTime = 1f / fps;
     }
 
     /// <summary>

@@ -52,15 +52,14 @@ public class DevilsDealBox : MonoBehaviour {
         if (TimeManager.manager.Effect_bool) {
             waitMouse = false;
             StartWait = false;
-            var _Card = DragCard;
             //影響自己的事件
-            _Card.ShowCard = false;
+            DragCard.ShowCard = false;
             // The player's timer stops everywhere before the card is sent to the chosen Devil's
             // Deal partner.
             GameManager.Instance.photonView.RPC("ClosePlayerTime", PhotonTargets.All, PhotonNetwork.player.ID);
-            GameManager.Instance.photonView.RPC("DevilsDealChangeCard", PhotonTargets.All, GameManager.Instance.DevilsDealPlayerID, (int)_Card.cardType);
+            GameManager.Instance.photonView.RPC("DevilsDealChangeCard", PhotonTargets.All, GameManager.Instance.DevilsDealPlayerID, (int)DragCard.cardType);
             GameManager.Instance.DevilsDealChangeFinsh = true;
-            MyCard.Instance.LoseCard(_Card);
+            MyCard.Instance.LoseCard(DragCard);
             MyCard.Instance.SelectCardsWhite();
             TimeManager.manager.StopEffectCD();
             RotateBGCam.Instance.deltaX = 0;

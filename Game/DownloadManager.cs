@@ -168,8 +168,7 @@ public class DownloadManager : MonoBehaviour
         {
             ServerTxt.text = "讀取中...";
             downloadindex = downloadindex + 1;
-            decimal tmpF = downloadindex / (decimal)downloadAll;
-            _loadingBar.value = (float)tmpF;
+            _loadingBar.value = (float)(downloadindex / (decimal)downloadAll);
             if (downloadindex == downloadAll)
             {
                 yield return new WaitForSeconds(0.5f);
@@ -189,8 +188,7 @@ public class DownloadManager : MonoBehaviour
                 File.WriteAllBytes(filePath, bytes);
             }
             downloadindex = downloadindex + 1;
-            decimal tmpF = downloadindex / (decimal)downloadAll;
-            _loadingBar.value = (float)tmpF;
+            _loadingBar.value = (float)(downloadindex / (decimal)downloadAll);
 
             ServerTxt.text = "下載中... (" + downloadindex + "/" + downloadAll + ")";
             if (downloadindex == downloadAll)
@@ -226,8 +224,7 @@ public class DownloadManager : MonoBehaviour
             File.WriteAllBytes(filePath, bytes);
             ServerTxt.text = "讀取中...";
             downloadindex = downloadindex + 1;
-            decimal tmpF = downloadindex / (decimal)downloadAll;
-            _loadingBar.value = (float)tmpF;
+            _loadingBar.value = (float)(downloadindex / (decimal)downloadAll);
 
             if (downloadindex == downloadAll)
             {
@@ -259,8 +256,7 @@ public class DownloadManager : MonoBehaviour
             }
 
             downloadindex = downloadindex + 1;
-            decimal tmpF = downloadindex / (decimal)downloadAll;
-            _loadingBar.value = (float)tmpF;
+            _loadingBar.value = (float)(downloadindex / (decimal)downloadAll);
 
             ServerTxt.text = "下載中... (" + downloadindex + "/" + downloadAll + ")";
             if (downloadindex == downloadAll)

@@ -54,8 +54,6 @@ public class DrawLine : MonoBehaviour
             {
                 _lineRenderer.enabled = false;
                 Arrow.SetActive(false);
-                var TargetPos = GetCurrentMousePosition().GetValueOrDefault();
-                var Sub = TargetPos - _initialPosition.position;
                 ShowCard = false;
             }
         }

@@ -89,7 +89,7 @@ public class GameManager : MonoBehaviour
     IEnumerator waitPlayerList()
     {
         yield return new WaitForSeconds(2);
-        GameObject player = (GameObject)PhotonNetwork.Instantiate("Server_Player", new Vector3(0, 0, 0), Quaternion.identity, 0);
+        GameObject player = PhotonNetwork.Instantiate("Server_Player", new Vector3(0, 0, 0), Quaternion.identity, 0);
         player.GetComponent<Server_Player>().isMine = true;
         yield return new WaitUntil(() => PlayerList.Count == PhotonNetwork.room.PlayerCount);
         if (PhotonNetwork.player.IsMasterClient)
@@ -99,7 +99,7 @@ public class GameManager : MonoBehaviour
 
             for (int i = 0; i < PhotonNetwork.room.MaxPlayers - PhotonNetwork.room.PlayerCount; i++)
             {
-                GameObject go = (GameObject)PhotonNetwork.Instantiate("AIPlayer", new Vector3(0, 0, 0), Quaternion.identity, 0);
+                GameObject go = PhotonNetwork.Instantiate("AIPlayer", new Vector3(0, 0, 0), Quaternion.identity, 0);
                 yield return new WaitForSeconds(0.1f);
                 go.GetComponent<Server_Player>().isAIPlayer = true;
             }
@@ -650,7 +650,6 @@ public class GameManager : MonoBehaviour
         Vector3 Angles = Rotation.eulerAngles;
         float anglesY = Angles.y;
         float CamY = BGCamera.transform.parent.localEulerAngles.y;
-        var angleY = (anglesY);
 
         while (BGCamera.transform.localPosition.z > 0)
         {
@@ -660,9 +659,9 @@ public class GameManager : MonoBehaviour
             yield return new WaitForSeconds(0.01f);
         }
 
-        if (CamY < angleY)
+        if (CamY < anglesY)
         {
-            while (BGCamera.transform.parent.localEulerAngles.y < angleY)
+            while (BGCamera.transform.parent.localEulerAngles.y < anglesY)
             {
                 CamY += 1;
                 RotateBGCam.Instance.rotX = CamY;
@@ -683,7 +682,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            while (CamY > angleY)
+            while (CamY > anglesY)
             {
                 CamY -= 1;
                 RotateBGCam.Instance.rotX = CamY;

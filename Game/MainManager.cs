@@ -139,22 +139,22 @@ public class MainManager : MonoBehaviour
         switch (RoomType)
         {
             default:
-                ((RectTransform)RoomType_btn.transform.GetChild(0)).GetComponent<Text>().text = "三人組";
+                RoomType_btn.transform.GetChild(0).GetComponent<Text>().text = "三人組";
                 break;
             case 2:
-                ((RectTransform)RoomType_btn.transform.GetChild(0)).GetComponent<Text>().text = "四人組";
+                RoomType_btn.transform.GetChild(0).GetComponent<Text>().text = "四人組";
                 break;
             case 3:
-                ((RectTransform)RoomType_btn.transform.GetChild(0)).GetComponent<Text>().text = "五人組";
+                RoomType_btn.transform.GetChild(0).GetComponent<Text>().text = "五人組";
                 break;
             case 4:
-                ((RectTransform)RoomType_btn.transform.GetChild(0)).GetComponent<Text>().text = "六人組";
+                RoomType_btn.transform.GetChild(0).GetComponent<Text>().text = "六人組";
                 break;
             case 5:
-                ((RectTransform)RoomType_btn.transform.GetChild(0)).GetComponent<Text>().text = "七人組";
+                RoomType_btn.transform.GetChild(0).GetComponent<Text>().text = "七人組";
                 break;
             case 6:
-                ((RectTransform)RoomType_btn.transform.GetChild(0)).GetComponent<Text>().text = "八人組";
+                RoomType_btn.transform.GetChild(0).GetComponent<Text>().text = "八人組";
                 break;
         }
     }

@@ -100,10 +100,9 @@ public class MyCard : MonoBehaviour
     }
 
     /* 增加牌到 MyCards */
-    public void AddCard(GameObject AddCard)
+    public void AddCard(GameObject NewCard)
     {
         AudioManager.Manager.PlaySoundEffect("AUDIO_PLACE_CARD");
-        GameObject NewCard = AddCard;
         NewCard.transform.SetParent(gameObject.transform, false);
         // The slot is taken from the count before the Add, so the new card lands right after the
         // last one.
@@ -490,8 +489,7 @@ public class MyCard : MonoBehaviour
             data.Add((int)MyCards[i].GetComponent<Card>().cardType);
         }
 
-        object[] TempArray = data.ToArray();
-        GameManager.Instance.photonView.RPC("WitchTemptationReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, TempArray });
+        GameManager.Instance.photonView.RPC("WitchTemptationReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, data.ToArray() });
     }
 
     /* 女巫誘惑具體做法 對方為AI */
@@ -516,8 +514,7 @@ public class MyCard : MonoBehaviour
             }
         }
 
-        object[] TempArray = data.ToArray();
-        GameManager.Instance.photonView.RPC("WitchTemptationReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, TempArray });
+        GameManager.Instance.photonView.RPC("WitchTemptationReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, data.ToArray() });
     }
 
     /* 女巫誘惑回傳後把牌蓋掉 */
@@ -585,8 +582,7 @@ public class MyCard : MonoBehaviour
             data.Add((int)CoverCards[i].GetComponent<Card>().cardType);
         }
 
-        object[] TempArray = data.ToArray();
-        GameManager.Instance.photonView.RPC("BigPanicReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, TempArray, PhotonNetwork.player.ID });
+        GameManager.Instance.photonView.RPC("BigPanicReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, data.ToArray(), PhotonNetwork.player.ID });
     }
 
     /// <summary>
@@ -623,8 +619,7 @@ public class MyCard : MonoBehaviour
             data.Add((int)MyCards[i].GetComponent<Card>().cardType);
         }
 
-        object[] TempArray = data.ToArray();
-        GameManager.Instance.photonView.RPC("WhisperReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, TempArray, PhotonNetwork.player.ID });
+        GameManager.Instance.photonView.RPC("WhisperReturnToPlayer", PhotonTargets.All, new object[] { toPlayerID, data.ToArray(), PhotonNetwork.player.ID });
     }
 
     IEnumerator WhisperWaitFireCard()

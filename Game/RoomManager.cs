@@ -79,7 +79,7 @@ public class RoomManager : MonoBehaviour
         Options.Plugins= new string[] { "GameRoomPlugin"};
 
         ExitGames.Client.Photon.Hashtable Properties = new ExitGames.Client.Photon.Hashtable();
-        Properties.Add("RoomType", (int)RoomType);
+        Properties.Add("RoomType", RoomType);
         Properties.Add("RoomTime", 20); //遊戲時間 *可更改
         Properties.Add("RoomRandomCards", SelectRoom(RoomType));
         Properties.Add("RoomVoice", RandomRoomNumber);

@@ -61,9 +61,7 @@ public class Server_Player : MonoBehaviour
     {
         // Expects a Resources text asset named Nickname holding JSON; its first element lists AI
         // names under "name".
-        TextAsset txtAsset = Resources.Load<TextAsset>("Nickname");
-        string textstr = txtAsset.text;
-        _jsondata = JsonMapper.ToObject(textstr);
+        _jsondata = JsonMapper.ToObject(Resources.Load<TextAsset>("Nickname").text);
     }
     void OnPhotonInstantiate(PhotonMessageInfo info)
     {
@@ -130,7 +128,7 @@ public class Server_Player : MonoBehaviour
             // starting at 1; the Add must come before this line.
             PlayerID = GameManager.Instance.PlayerList.Count;
             this.gameObject.name = "AiPlayer" + GameManager.Instance.PlayerList.Count;
-            PlayerName.text = _jsondata[0][GameManager.Instance.RandomAiPlayerNameIndex]["name"].ToString(); ;
+            PlayerName.text = _jsondata[0][GameManager.Instance.RandomAiPlayerNameIndex]["name"].ToString();
             PlayerNickname = _jsondata[0][GameManager.Instance.RandomAiPlayerNameIndex]["name"].ToString();
             otherIsAiPlayer = true;
             if (isMine)
@@ -701,8 +699,7 @@ public class Server_Player : MonoBehaviour
             //針鼠
             case "竊":
                 int AINum = UnityEngine.Random.Range(0, tmpSendCards.Count);
-                int WhisperSend = (int)tmpSendCards[AINum];
-                AIWhisperGetTheCardNumber = WhisperSend;
+                AIWhisperGetTheCardNumber = (int)tmpSendCards[AINum];
                 // The card at the chosen index is taken from the next seat (DownPlayer), and its
                 // value is kept for AIaddWhisperCard.
                 GameManager.Instance.photonView.RPC("WhisperPlayerLoseCard", PhotonTargets.All, DownPlayer(PlayerID), AINum);

@@ -37,8 +37,7 @@ public class waitPanel : MonoBehaviour
     /// <returns></returns>
     IEnumerator DelayLeaveRoom()
     {
-        string leaveString = "配對中";
-        pair_txt.text = leaveString;
+        pair_txt.text = "配對中";
         // Four half-second steps: "配對中" gains one dot every 0.5 s, then resets after 2 s.
         for (int i = 0; i < 4; i++)
         {

@@ -41,11 +41,9 @@ namespace Common.Tool
             // overwritten.
             var chunk = new T[size];
             var count = 0;
-            var cchunk = default(T);
             using (var e = source.GetEnumerator()) {
                 while (e.MoveNext()) {
-                    cchunk = e.Current;
-                    chunk[count] = cchunk;
+                    chunk[count] = e.Current;
                     count++;
                     
                     if (count == size) {
@@ -53,7 +51,6 @@ namespace Common.Tool
                         chunk = new T[size];
                         count = 0;
                     }
-                    cchunk = default(T);
                 }
             }
             
@@ -74,7 +71,7 @@ namespace Common.Tool
 
         public static string ToReadableSize(this byte[] source)
         {
-            return ToReadableSize((long?)source.Length);
+            return ToReadableSize(source.Length);
         }
 
         /// <summary>
