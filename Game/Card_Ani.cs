@@ -124,16 +124,16 @@ public class Card_Ani : MonoBehaviour
     //遮罩
     private void OnMouseDown()
     {
-        // When itsCanShow is false, a click only shows a tip and picks nothing. Index 3 and index
-        // 1 each get their own message.
+        // When itsCanShow is false, a click only shows a tip and picks nothing. An accusation and
+        // the witch each get their own message.
         if (!itsCanShow)
         {
-            if (CardSpriteIndex == 3)
+            if (CardSpriteIndex == (int)CardType.Allegations)
             {
                 Cardeffect_WitchT.Instance.WitchT_tips.SetActive(true);
                 Cardeffect_WitchT.Instance.WitchT_tips.transform.GetChild(0).GetComponent<TextMeshPro>().text = "目標手牌超過 2 張，不能鎖定指控！";
             }
-            if (CardSpriteIndex == 1)
+            if (CardSpriteIndex == (int)CardType.Witch)
             {
                 if (!itsOnlyOne)
                 {

@@ -352,7 +352,7 @@ public class EndPanel : MonoBehaviour
             if (GamePlayerScore.Instance.ThisPoint[(ThisPointName)i] != 0)
             {
                 //女巫倍率免疫區+1
-                if (i != 1)
+                if ((ThisPointName)i != ThisPointName.WitchThisPoint)
                 {
                     //有吃寶石。
                     if (GameManager.Instance.IsUseGem(4))
@@ -535,7 +535,7 @@ public class EndPanel : MonoBehaviour
             {
 
                 //審判跟女巫和國家
-                if (i != 1)
+                if ((ThisPointName)i != ThisPointName.WitchThisPoint)
                 {
                     if (GameManager.Instance.IsUseGem(4))
                     {

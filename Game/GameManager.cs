@@ -220,7 +220,7 @@ public class GameManager : MonoBehaviour
             List<object> cards = new List<object>();
             for (int j = (i - 1) * sendCards; j < sendCards * i; j++)
             {
-                if (StartGroup[j] == 0)
+                if (StartGroup[j] == (int)CardType.TheBegin)
                     photonView.RPC("SendStartPlayer", PhotonTargets.All, i);
                 cards.Add(StartGroup[j]);
             }
@@ -299,7 +299,7 @@ public class GameManager : MonoBehaviour
             }
             else if (i >= Cards.Count)
             {
-                list.Add(0);
+                list.Add((int)CardType.None);
             }
         }
         for (int i = 0; i < list.Count; i++)
@@ -999,7 +999,7 @@ public class GameManager : MonoBehaviour
         {
             if (PlayerList[i].GetComponent<Server_Player>().PlayerID == playerID && PlayerList[i].GetComponent<Server_Player>().isMine)
             {
-                if (_cardType != 0)
+                if (_cardType != (int)CardType.None)
                 {
                     GameObject temp = Instantiate(DealController.Instance.cardPrefab, DealController.Instance.transform);
                     temp.GetComponent<Card>().card_s.sprite = DealController.Instance.CardSprite[_cardType];
@@ -1015,7 +1015,7 @@ public class GameManager : MonoBehaviour
                 }
 
             }
-            else if (PlayerList[i].GetComponent<Server_Player>().PlayerID == playerID && PlayerList[i].GetComponent<Server_Player>().isAIPlayer && PhotonNetwork.player.IsMasterClient && _cardType != 0)
+            else if (PlayerList[i].GetComponent<Server_Player>().PlayerID == playerID && PlayerList[i].GetComponent<Server_Player>().isAIPlayer && PhotonNetwork.player.IsMasterClient && _cardType != (int)CardType.None)
             {
                 PlayerList[i].GetComponent<Server_Player>().AiCards.Add(_cardType);
             }

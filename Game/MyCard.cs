@@ -372,9 +372,9 @@ public class MyCard : MonoBehaviour
     }
 
     /// <summary>
-    /// Response to being accused. Priority is: any Argument card answers with 0; then a Witch,
-    /// which a gem turns into 11 and otherwise reports the Witch type; then the first MagicServant
-    /// or CountryPeople card is turned face-down; otherwise 0.
+    /// Response to being accused. Priority is: any Argument card answers with None; then a Witch,
+    /// which a gem turns into Devil and otherwise reports the Witch type; then the first
+    /// MagicServant or CountryPeople card is turned face-down; otherwise None.
     /// </summary>
     public void AllegationsCards()
     {
@@ -390,7 +390,7 @@ public class MyCard : MonoBehaviour
             if (MyCards[i].GetComponent<Card>().cardType == CardType.Argument)
             {
                 AttackAction = true;
-                GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, 0 });
+                GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, (int)CardType.None });
 
                 return;
             }
@@ -402,7 +402,7 @@ public class MyCard : MonoBehaviour
             {
                 AttackAction = true;
 
-                GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, 0 });
+                GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, (int)CardType.None });
 
                 return;
             }
@@ -425,7 +425,7 @@ public class MyCard : MonoBehaviour
                     if (GameManager.Instance.IsUseGem(1))
                     {
                         GameManager.Instance.UseGemAnim(1);
-                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, 11 });
+                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, (int)CardType.Devil });
                         return;
                     }
                     else
@@ -442,7 +442,7 @@ public class MyCard : MonoBehaviour
                     if (GameManager.Instance.IsUseGem(1))
                     {
                         GameManager.Instance.UseGemAnim(1);
-                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, 11 });
+                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, (int)CardType.Devil });
                         return;
                     }
                     else
@@ -475,7 +475,7 @@ public class MyCard : MonoBehaviour
             }
 
             if (FindWitch == false)
-                GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, 0 });
+                GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, new object[] { PhotonNetwork.player.ID, (int)CardType.None });
         }
         #endregion
     }
@@ -765,9 +765,8 @@ public class MyCard : MonoBehaviour
     public void AddJudgmentCard()
     {
         GameObject NewCard = Instantiate(DealController.Instance.cardPrefab, DealController.Instance.transform);
-        // Sprite index 10 is paired with CardType.Judgment.
-        NewCard.GetComponent<Card>().card_s.sprite = DealController.Instance.CardSprite[10];
-        NewCard.GetComponent<Card>().card_b.sprite = DealController.Instance.CardSprite_Big[10];
+        NewCard.GetComponent<Card>().card_s.sprite = DealController.Instance.CardSprite[(int)CardType.Judgment];
+        NewCard.GetComponent<Card>().card_b.sprite = DealController.Instance.CardSprite_Big[(int)CardType.Judgment];
         NewCard.GetComponent<Card>().SetCardInfo(MyCards.Count - 1, CardType.Judgment);
         AddCard(NewCard);
         for (int i = 0; i < MyCards.Count; i++)
@@ -850,12 +849,12 @@ public class MyCard : MonoBehaviour
 
         if (GameManager.Instance.NowPlayer == PhotonNetwork.player.ID)
         {
-            if (GameManager.Instance.status == 0)
+            if (GameManager.Instance.status == GameStatus.TheFirstCard)
             {
                 for (int i = 0; i < MyCards.Count; i++)
                 {
-                    // In the opening phase only cards of type 0 can be dragged.
-                    if (MyCards[i].GetComponent<Card>().cardType != 0) //不是開始要可拖曳卡牌
+                    // In the opening phase only TheBegin can be dragged.
+                    if (MyCards[i].GetComponent<Card>().cardType != CardType.TheBegin) //不是開始要可拖曳卡牌
                     {
                         MyCards[i].GetComponent<Animator>().SetTrigger("ToSmall");
                         MyCards[i].GetComponent<Card>().card_s.color = Color.gray;

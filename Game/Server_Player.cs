@@ -587,13 +587,13 @@ public class Server_Player : MonoBehaviour
             //控訴
             case "控":
                 bool ArgumentBool = false;
-                // An Argument card in hand or cover answers the accusation with 0.
+                // An Argument card in hand or cover answers the accusation with None.
                 for (int i = 0; i < AiCards.Count; i++)
                 {
                     if ((CardType)AiCards[i] == CardType.Argument)
                     {
                         ArgumentBool = true;
-                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, PlayerID, 0);
+                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, PlayerID, (int)CardType.None);
                         yield break;
                     }
                 }
@@ -602,7 +602,7 @@ public class Server_Player : MonoBehaviour
                     if ((CardType)AiCoverCards[i] == CardType.Argument)
                     {
                         ArgumentBool = true;
-                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, PlayerID, 0);
+                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, PlayerID, (int)CardType.None);
                         yield break;
                     }
                 }
@@ -610,7 +610,7 @@ public class Server_Player : MonoBehaviour
                 if (!ArgumentBool)
                 {
                     // Without Argument, the answer is Witch first, then MagicServant or
-                    // CountryPeople, and 0 if the AI holds none of these.
+                    // CountryPeople, and None if the AI holds none of these.
                     bool WitchBool = false;
                     for (int i = 0; i < AiCards.Count; i++)
                     {
@@ -635,7 +635,7 @@ public class Server_Player : MonoBehaviour
                         }
                     }
                     if(!WitchBool)
-                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, PlayerID, 0);
+                        GameManager.Instance.photonView.RPC("AllegationsToALL", PhotonTargets.All, PlayerID, (int)CardType.None);
                 }
                 break;
             //魔女誘惑

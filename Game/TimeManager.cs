@@ -356,16 +356,16 @@ public class TimeManager : MonoBehaviour {
                 for (int i = 0; i < Cardeffect_WitchT.Instance.Card_aniList.Count; i++) //先找出可選擇的牌區卡片
                 {
                     // The witch can only be taken when it is the last card left.
-                    if (Cardeffect_WitchT.Instance.Card_aniList[i].GetComponent<Card_Ani>().GetCardType() == 1) //witch
+                    if (Cardeffect_WitchT.Instance.Card_aniList[i].GetComponent<Card_Ani>().GetCardType() == (int)CardType.Witch) //witch
                     {
                         if (Cardeffect_WitchT.Instance.Card_aniList.Count == 1) //只有魔女
                         {
                             tmpSelectCards.Add(Cardeffect_WitchT.Instance.Card_aniList[i].GetComponent<Card_Ani>());
                         }
                     }
-                    else if (Cardeffect_WitchT.Instance.Card_aniList[i].GetComponent<Card_Ani>().GetCardType() == 3) //votomen
+                    else if (Cardeffect_WitchT.Instance.Card_aniList[i].GetComponent<Card_Ani>().GetCardType() == (int)CardType.Allegations) //votomen
                     {
-                        // Type 3 can only be taken when two or fewer cards are left.
+                        // An accusation can only be taken when two or fewer cards are left.
                         if (Cardeffect_WitchT.Instance.Card_aniList.Count <= 2) //只有婦人 or 少女
                         {
                             tmpSelectCards.Add(Cardeffect_WitchT.Instance.Card_aniList[i].GetComponent<Card_Ani>());
