@@ -9,7 +9,7 @@ static partial class Prefabs
     /// <summary>A hand card (DealController.cardPrefab).</summary>
     public static GameObject Card { get; private set; }
     /// <summary>One saved loadout in the loadout panel (GameSkillManager._skillprefab).</summary>
-    public static GameObject GameSkill { get; private set; }
+    public static GameObject GameSkillChild { get; private set; }
     /// <summary>The skill bar's gems for gem values 1-10 (Game_SkillBar.GemPrefab).</summary>
     public static GameObject[] SkillGems { get; private set; }
     /// <summary>One seat's slot in the panic shuffle, and the row that holds up to four of them.</summary>
@@ -34,7 +34,7 @@ static partial class Prefabs
                 Image(mark, root.transform, false);
         });
 
-        GameSkill = Engine.Prefab("GameSkillChild", root =>
+        GameSkillChild = Engine.Prefab("GameSkillChild", root =>
         {
             root.AddComponent<RectTransform>();
             var child = root.AddComponent<GameSkillChild>();
@@ -78,8 +78,8 @@ static partial class Prefabs
         var body = Go("Body", root.transform, true, typeof(BoxCollider));
         body.tag = "Player";
         seat.PlayerAnim = Anim(body, "idle");
-        var servent = Go("servent", root.transform, false, typeof(SpriteRenderer));   // the servant's status mark
-        seat.ServentAnim = Anim(servent, "idle");
+        var servant = Go("servent", root.transform, false, typeof(SpriteRenderer));   // the servant's status mark
+        seat.ServentAnim = Anim(servant, "idle");
         seat.PlayerName = Go("Name", root.transform).AddComponent<TextMesh>();
         seat.PlayerTime = Go("Time", root.transform, false).AddComponent<TextMesh>();
         seat.TimeFire1 = Go("TimeFire1", root.transform, false, typeof(SpriteRenderer));
@@ -95,6 +95,6 @@ static partial class Prefabs
             Go("Cover", back.transform, false, typeof(SpriteRenderer));
             seat.PlayerCardsList[i] = back;
         }
-        seat.PlayerStatus = new[] { Go("Status0", root.transform, false, typeof(SpriteRenderer)), servent };
+        seat.PlayerStatus = new[] { Go("Status0", root.transform, false, typeof(SpriteRenderer)), servant };
     }
 }

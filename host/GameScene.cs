@@ -39,9 +39,9 @@ static partial class Scenes
         candles.AddComponent<CandlefireManager>();
         for (int i = 0; i < 6; i++) Go("Candlefire" + i, candles.transform, false, typeof(SpriteRenderer));
 
-        var system = Go("GameManager");
-        var game = system.AddComponent<GameManager>();
-        system.AddComponent<PhotonView>();
+        var manager = Go("GameManager");
+        var game = manager.AddComponent<GameManager>();
+        manager.AddComponent<PhotonView>();
         game.BGCamera = bgCamera;
         game.PlayerParent = players.transform;
         game.PlayerTransform = seatTransforms;
@@ -215,7 +215,7 @@ static partial class Scenes
         var panel = Image("SkillPanel", canvas);
         var skills = Ui("GameSkill", panel.transform).AddComponent<GameSkillManager>();
         skills._SkillBar = bar;
-        skills._skillprefab = Prefabs.GameSkill;
+        skills._skillprefab = Prefabs.GameSkillChild;
         skills.SkillContent = Ui("Content", skills.transform).transform;
         skills.ItemIcon = Sprites("Gem", 11);
         skills.GemText = new[] { Text("Gem0", skills.transform), Text("Gem1", skills.transform), Text("Gem2", skills.transform) };

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The cards' effects, played by the player (through his input) and by the AI seats.</summary>
 public class EffectTests : GameTest
 {
-    static CardType[] AiCovered(int id) => Seat(id).AiCoverCards.ConvertAll(c => (CardType)(int)c).ToArray();
+    static CardType[] AiCovered(int id) => Seat(id).AiCoverCards.ConvertAll(c => (CardType)c).ToArray();
 
     /// <summary>At a new table, the player takes a saved loadout of the one gem (Next, then Yes on the loadout panel) and waits for the deal.</summary>
     static void AtNewTableWithGem(int seed, byte gem)

@@ -110,7 +110,7 @@ public abstract class GameTest : IDisposable
 
     protected static CardType[] Hand() => MyCard.Instance.MyCards.ConvertAll(c => c.GetComponent<Card>().cardType).ToArray();
 
-    protected static CardType[] AiHand(int id) => Seat(id).AiCards.ConvertAll(c => (CardType)(int)c).ToArray();
+    protected static CardType[] AiHand(int id) => Seat(id).AiCards.ConvertAll(c => (CardType)c).ToArray();
 
     /// <summary>Turns a seat's first card of the type face down as a tempter's pick does (the seat must play it first).</summary>
     protected static void Cover(int id, CardType type)

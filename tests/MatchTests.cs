@@ -9,7 +9,7 @@ public class MatchTests : GameTest
     {
         IsOpen = open,
         MaxPlayers = (byte)(type + 2),
-        CustomRoomProperties = new Hashtable { { "RoomType", type }, { "RoomTime", 20 }, { "RoomRandomCards", 8 }, { "RoomVoice", 10001 }, { "GameTimes", 2 } },
+        CustomRoomProperties = new Hashtable { { "RoomType", type }, { "RoomTime", 20 }, { "RoomRandomCards", (int)RoomRandomCards.Level1 }, { "RoomVoice", 10001 }, { "GameTimes", 2 } },
         CustomRoomPropertiesForLobby = new[] { "RoomType", "RoomTime", "GameTimes" },
     };
 
@@ -43,7 +43,7 @@ public class MatchTests : GameTest
         Assert.True(PhotonNetwork.isMasterClient);
         Assert.Equal(3, room.MaxPlayers);
         Assert.Equal("Room" + room.CustomProperties["RoomVoice"], room.Name);
-        Assert.Equal((1, 20, 8, 2), ((int)room.CustomProperties["RoomType"], (int)room.CustomProperties["RoomTime"],
+        Assert.Equal((1, 20, (int)RoomRandomCards.Level1, 2), ((int)room.CustomProperties["RoomType"], (int)room.CustomProperties["RoomTime"],
             (int)room.CustomProperties["RoomRandomCards"], (int)room.CustomProperties["GameTimes"]));
         WaitFor(() => Text("WaitTime") == "等待時間 00:05", 6, "the waiting time");
         Assert.Equal("等待人數 1/3", Text("WaitPlayer"));

@@ -49,8 +49,8 @@ public class TurnTests : GameTest
             dealt.AddRange(Seat(id).AiCards.ConvertAll(c => (int)c));
         }
         dealt.Sort();
-        Assert.Equal(new[] { 0, 1, 3, 4 }, dealt.Take(4));
-        Assert.All(dealt.Skip(4), t => Assert.InRange(t, 5, 10));
+        Assert.Equal(new[] { (int)CardType.TheBegin, (int)CardType.Witch, (int)CardType.Allegations, (int)CardType.Argument }, dealt.Take(4));
+        Assert.All(dealt.Skip(4), t => Assert.InRange(t, (int)CardType.WitchTemptation, (int)CardType.Judgment));
 
         // The player holds TheBegin, so he opens, and only TheBegin can be played.
         Assert.Equal(1, GameManager.Instance.NowPlayer);
@@ -102,7 +102,7 @@ public class TurnTests : GameTest
         WaitFor(() => GameManager.Instance.NowPlayer == 2, 2, "seat 2's turn");
 
         // Seat 2 plays its covered card first; its play shows to the player.
-        var covered = (CardType)(int)Seat(2).AiCoverCards[0];
+        var covered = (CardType)Seat(2).AiCoverCards[0];
         WaitFor(() => Active("ShowCardInfo"), 10, "seat 2's play");
         Assert.StartsWith(ai2 + " ", Text("Showinfo"));
         Assert.Empty(Seat(2).AiCoverCards);

@@ -108,9 +108,9 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (activeSelfField == value) return;
-            bool was = activeInHierarchy;
+            bool wasActive = activeInHierarchy;
             activeSelfField = value;
-            Engine.ActiveChanged(this, was);
+            Engine.ActiveChanged(this, wasActive);
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
@@ -199,12 +199,12 @@ namespace UnityEngine
         {
             if (newParent == parentField) return;
             var pos = position; var rot = rotation;
-            bool was = gameObject.activeInHierarchy;
+            bool wasActive = gameObject.activeInHierarchy;
             parentField?.children.Remove(this);
             parentField = newParent;
             newParent?.children.Add(this);
             if (worldPositionStays) { position = pos; rotation = rot; }
-            Engine.ParentChanged(gameObject, was);
+            Engine.ParentChanged(gameObject, wasActive);
         }
 
         /// <summary>Finds a child by name, or a descendant by a path such as "a/b".</summary>
