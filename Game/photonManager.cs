@@ -161,6 +161,7 @@ public class photonManager : Photon.PunBehaviour
     IEnumerator ReJoinRoom()
     {
         PhotonNetwork.LeaveRoom();
+        RoomManager.Manager.WaitingDialog.SetActive(false);
         yield return new WaitUntil(() => PhotonNetwork.insideLobby);
         // A random delay of 1 to 4 whole seconds keeps the remaining players from all creating new
         // rooms at the same moment.

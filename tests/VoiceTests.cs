@@ -65,6 +65,24 @@ public class VoiceTests : GameTest
     }
 
     [Fact]
+    public void APlayerLeavingDuringTheAIFillRejoinsAndTheNewRoomFillsItsTable()
+    {
+        SignUpGuest("補位者");
+        GameHost.Click("RoomType");
+        GameHost.Click("RoomType");
+        GameHost.Click("Room");
+        WaitFor(() => PhotonNetwork.inRoom);
+        var firstRoom = PhotonNetwork.room.Name;
+        var remote = PhotonServer.AddRemotePlayer("丙");
+        Engine.Wait(16);
+        PhotonServer.DropRemotePlayer(remote.ID);
+        WaitFor(() => PhotonNetwork.inRoom && PhotonNetwork.room.Name != firstRoom, 6, "the new room");
+        Engine.Step();
+        Assert.Equal("等待人數 1/5", Text("WaitingDialog/WaitPlayer"));
+        WaitForScene("GameUI", 20);
+    }
+
+    [Fact]
     public void ALostConnectionShowsLoadingUIAndReconnectsAfterFiveSeconds()
     {
         SignUpGuest("斷線者");
