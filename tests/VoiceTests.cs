@@ -83,6 +83,24 @@ public class VoiceTests : GameTest
     }
 
     [Fact]
+    public void ALostConnectionAtTheTableShowsLoadingUIAndEndsTheMatch()
+    {
+        SignUpGuest("桌邊斷線");
+        MatchIntoNewTable(8);
+        Engine.Wait(4);
+        PhotonServer.DropConnection();
+        Engine.Step(2);
+        Assert.Equal("LoadingUI", GameHost.Scene);
+        Assert.Equal(0, GamePlayerScore.Instance.ThisGameTimes);
+        // The master's wait for the players' gems reads the room that is gone; Unity logs that and ends the wait.
+        Assert.IsType<NullReferenceException>(Assert.Single(Engine.Errors));
+        Engine.Errors.Clear();
+        WaitFor(() => PhotonNetwork.connected && PhotonNetwork.insideLobby, 6, "the reconnection");
+        GameHost.Click("Guest");
+        WaitForScene("MainUI");
+    }
+
+    [Fact]
     public void ALostConnectionShowsLoadingUIAndReconnectsAfterFiveSeconds()
     {
         SignUpGuest("斷線者");

@@ -142,10 +142,12 @@ public static class PhotonNetwork
     internal static void ConnectionLost(DisconnectCause cause)
     {
         if (!connected) return;
+        bool wasInRoom = room != null;
         LeaveRoomState();
         connected = false;
         insideLobby = false;
         Engine.Broadcast("OnConnectionFail", cause);
+        if (wasInRoom) Engine.Broadcast("OnLeftRoom");
         Engine.Broadcast("OnDisconnectedFromPhoton");
     }
 

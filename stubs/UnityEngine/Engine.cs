@@ -331,7 +331,7 @@ namespace UnityEngine
                 c.yieldFrame = frameCount;
                 switch (y)
                 {
-                    case CustomYieldInstruction cy when !cy.keepWaiting: continue;
+                    case CustomYieldInstruction cy when !KeepWaiting(c, cy): continue;
                     case CustomYieldInstruction _: return;
                     case WaitForSeconds w: c.resumeAt = time + w.seconds; return;
                     case Coroutine other when other.done: continue;
@@ -341,11 +341,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A wait that throws is logged and ends its coroutine, and the frame goes on.</summary>
+        static bool KeepWaiting(Coroutine c, CustomYieldInstruction cy)
+        {
+            try { return cy.keepWaiting; }
+            catch (Exception e) { LogError(e); c.done = true; return true; }
+        }
+
         static bool Ready(Coroutine c)
         {
             switch (c.wait)
             {
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
+                case CustomYieldInstruction cy: return !KeepWaiting(c, cy);
                 case WaitForSeconds _: return time >= c.resumeAt - 1e-9 && frameCount > c.yieldFrame;
                 case Coroutine other: return other.done;
                 case AsyncOperation op: return op.isDone;
